@@ -58,6 +58,7 @@ namespace Brarario.Unity {
     public static readonly LocStr TutorialReset__Tooltip = Loc.Str("TutorialReset__Tooltip", "Shows every tutorial again.");
     public static readonly LocStr VideoSettings_Title = Loc.Str("VideoSettings_Title", "Video");
     public static readonly LocStr WaitingForKeyPress = Loc.Str("WaitingForKeyPress", "Press keys");
+    public static readonly LocStr Return = Loc.Str("Return", "Back");
     /// <summary>
     /// Read by key through TrKey.
     /// </summary>

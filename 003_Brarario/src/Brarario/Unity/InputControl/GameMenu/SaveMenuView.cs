@@ -87,8 +87,8 @@ internal class SaveMenuView : WindowView
       .PutTo(this.GetContentPanel(), Offset.Bottom(Style.SaveLoad.BottomBtnsHolderHeight) + Offset.Top(40));
 
     m_table = Builder.NewTable().SetCustomRowHeight(Style.SaveLoad.TableRowHeight).SetOnItemSelected(new Action<int>(onItemSelected)).SetOnItemDoubleClicked(new Action<int>(onItemDoubleClicked));
-    m_saveNameColumn = m_table.AddTextColumn("", Style.SaveLoad.SaveNameColumnWidth, anchor: TextAnchor.MiddleLeft);
-    m_modifiedColumn = m_table.AddTextColumn(Tr.LastModified_Title.TranslatedString, Style.SaveLoad.ModifiedColumnWidth, anchor: TextAnchor.MiddleCenter);
+    m_saveNameColumn = m_table.AddTextColumn("", Style.SaveLoad.SaveNameColumnWidth, alignment: TextAnchor.MiddleLeft);
+    m_modifiedColumn = m_table.AddTextColumn(Tr.LastModified_Title.TranslatedString, Style.SaveLoad.ModifiedColumnWidth, alignment: TextAnchor.MiddleCenter);
     scrollableContainer.AddItemTop(this.m_table, true);
 
     Panel panel = Builder.NewPanel("BottomButtonsPanel").SetBackground(Style.SaveLoad.BottomBtnsHolderBg)

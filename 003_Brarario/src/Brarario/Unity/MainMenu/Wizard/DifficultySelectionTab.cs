@@ -123,14 +123,14 @@ namespace Brarario.Unity.MainMenu.Wizard {
             m_difficultyNote =
                 Builder.NewTxt("DiffDesc")
                     .SetText("")
-                    .SetTextStyle(Builder.Style.Global.TextMedium.Extend(style: FontStyle.Italic))
+                    .SetTextStyle(Builder.Style.Global.TextMedium.Extend(fontStyle: FontStyle.Italic))
                     .SetAlignment(TextAnchor.LowerCenter)
                     .PutToTopOf(descContainer, 24);
 
             m_difficultyDesc =
                 Builder.NewTxt("DiffDesc")
                     .SetText("")
-                    .SetTextStyle(Builder.Style.Global.Text.Extend(style: FontStyle.Italic))
+                    .SetTextStyle(Builder.Style.Global.Text.Extend(fontStyle: FontStyle.Italic))
                     .SetAlignment(TextAnchor.UpperCenter)
                     .PutToBottomOf(descContainer, 24);
 

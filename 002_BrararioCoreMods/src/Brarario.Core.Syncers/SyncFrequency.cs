@@ -1,0 +1,6 @@
+namespace Brarario.Core.Syncers {
+  public enum SyncFrequency {
+    EveryFrame,
+    OncePerDayRealTime,
+  }
+}

@@ -1,0 +1,10 @@
+namespace Brarario.Unity.Audio {
+  public enum AudioChannel {
+    Master,
+    Music,
+    EffectsGroup,
+    UserInterface,
+    Weather,
+    Machines,
+  }
+}

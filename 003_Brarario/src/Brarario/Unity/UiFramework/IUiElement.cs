@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Brarario.Unity.UiFramework {
+  public interface IUiElement {
+    GameObject GameObject { get; }
+
+    RectTransform RectTransform { get; }
+  }
+}
