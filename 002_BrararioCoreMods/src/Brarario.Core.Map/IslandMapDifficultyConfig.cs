@@ -1,0 +1,5 @@
+using Brarario.Core;
+
+namespace Brarario.Core.Map {
+  public class IslandMapDifficultyConfig : IConfig { }
+}
