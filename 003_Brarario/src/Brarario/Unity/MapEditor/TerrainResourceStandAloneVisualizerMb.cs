@@ -48,7 +48,7 @@ namespace Brarario.Unity.MapEditor {
             m_islandMapConfig = new IslandMapDifficultyConfig();
             // Seeded from the tick count, so each session produces a different sequence.
             m_random = new XorRsr128PlusGenerator(
-                RandomGeneratorType.XorRsrPlus128,
+                RandomGeneratorType.XorRsr128Plus,
                 (ulong)Environment.TickCount,
                 0);
             m_random.Jump();
