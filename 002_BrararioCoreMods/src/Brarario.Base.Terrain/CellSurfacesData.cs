@@ -9,7 +9,6 @@ namespace Brarario.Base.Terrain {
     public void RegisterData(ProtoRegistrator registrator) {
       var db = registrator.PrototypesDb;
       db.Add(new CellSurfaceProto(Ids.CellSurfaces.Grass, db.GetOrThrow<TerrainDetailProto>(Ids.TerrainDetails.GrassBlades)));
-      db.Add(new CellSurfaceProto(Ids.CellSurfaces.Bare, Option<TerrainDetailProto>.None));
     }
   }
 }

@@ -10,7 +10,6 @@ namespace Brarario.Base.Terrain {
       add(registrator.PrototypesDb, Ids.TerrainMaterials.Dirt, Ids.Products.Dirt);
       add(registrator.PrototypesDb, Ids.TerrainMaterials.Rock, Ids.Products.Rock);
       add(registrator.PrototypesDb, Ids.TerrainMaterials.IronOre, Ids.Products.IronOre);
-      add(registrator.PrototypesDb, Ids.TerrainMaterials.CopperOre, Ids.Products.CopperOre);
     }
 
     private static void add(ProtosDb db, Proto.ID id, Proto.ID productId) {

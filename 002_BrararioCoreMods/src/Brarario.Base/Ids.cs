@@ -6,14 +6,12 @@ namespace Brarario.Base {
       public static readonly Proto.ID Dirt = new Proto.ID("Dirt");
       public static readonly Proto.ID Rock = new Proto.ID("Rock");
       public static readonly Proto.ID IronOre = new Proto.ID("IronOre");
-      public static readonly Proto.ID CopperOre = new Proto.ID("CopperOre");
     }
 
     public static class TerrainMaterials {
       public static readonly Proto.ID Dirt = new Proto.ID("Dirt_Terrain");
       public static readonly Proto.ID Rock = new Proto.ID("Rock_Terrain");
       public static readonly Proto.ID IronOre = new Proto.ID("IronOre_Terrain");
-      public static readonly Proto.ID CopperOre = new Proto.ID("CopperOre_Terrain");
     }
 
     public static class TerrainDetails {
@@ -22,7 +20,6 @@ namespace Brarario.Base {
 
     public static class CellSurfaces {
       public static readonly Proto.ID Grass = new Proto.ID("Grass");
-      public static readonly Proto.ID Bare = new Proto.ID("Bare");
     }
   }
 }

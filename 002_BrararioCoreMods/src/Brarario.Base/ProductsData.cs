@@ -7,7 +7,6 @@ namespace Brarario.Base {
       registrator.PrototypesDb.Add(new ProductProto(Ids.Products.Dirt));
       registrator.PrototypesDb.Add(new ProductProto(Ids.Products.Rock));
       registrator.PrototypesDb.Add(new ProductProto(Ids.Products.IronOre));
-      registrator.PrototypesDb.Add(new ProductProto(Ids.Products.CopperOre));
     }
   }
 }
