@@ -72,6 +72,16 @@ namespace UnityEngine {
 
   public class Renderer : Component {
     public Material sharedMaterial { get; set; }
+
+    /// <summary>
+    /// The mesh's bounds moved and scaled into world space (rotation is not modelled).
+    /// </summary>
+    public Bounds bounds {
+      get {
+        Bounds local = GetComponent<MeshFilter>()?.sharedMesh?.bounds ?? default;
+        return new Bounds(transform.TransformPoint(local.center), Vector3.Scale(transform.lossyScale, local.size));
+      }
+    }
   }
 
   public sealed class MeshRenderer : Renderer { }
