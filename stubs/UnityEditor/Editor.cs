@@ -115,6 +115,7 @@ namespace UnityEditor {
     public SceneView() {
       camera = new GameObject("SceneCamera").AddComponent<Camera>();
       lastActiveSceneView = this;
+      SetupCamera();
     }
 
     public static SceneView lastActiveSceneView { get; private set; }
@@ -127,7 +128,10 @@ namespace UnityEditor {
 
     public float size { get; set; } = 10f;
 
-    public bool orthographic { get; set; }
+    public bool orthographic {
+      get => camera.orthographic;
+      set => camera.orthographic = value;
+    }
 
     /// <summary>
     /// Perspective: the distance at which a sphere of radius size fills the view's height.
@@ -146,7 +150,6 @@ namespace UnityEditor {
     /// Puts the camera where the view looks from; rotation is not modelled, so it stands on -z.
     /// </summary>
     private void SetupCamera() {
-      camera.orthographic = orthographic;
       camera.orthographicSize = size;
       camera.transform.rotation = rotation;
       camera.transform.position = pivot - new Vector3(0, 0, cameraDistance);
