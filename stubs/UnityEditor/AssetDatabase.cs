@@ -31,10 +31,10 @@ namespace UnityEditor {
         : new AssetImporter();
       importer.assetPath = path;
       s_importers[path] = importer;
-      string message = importer is ModelImporter ? "OnPreprocessModel" : "OnPreprocessTexture";
       if (importer.GetType() == typeof(AssetImporter)) {
         return;
       }
+      string message = importer is ModelImporter ? "OnPreprocessModel" : "OnPreprocessTexture";
       foreach (Type type in EditorReflection.EditorTypes().Where(t => t.IsSubclassOf(typeof(AssetPostprocessor)))) {
         var postprocessor = (AssetPostprocessor)Activator.CreateInstance(type);
         postprocessor.assetPath = path;
@@ -74,7 +74,6 @@ namespace UnityEditor {
   public enum TextureImporterType {
     Default,
     NormalMap,
-    Sprite,
   }
 
   public enum TextureImporterNPOTScale {

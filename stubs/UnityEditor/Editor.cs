@@ -14,12 +14,10 @@ namespace UnityEditor {
     public MenuItem(string itemName, bool isValidateFunction, int priority) {
       menuItem = itemName;
       validate = isValidateFunction;
-      this.priority = priority;
     }
 
     public string menuItem { get; }
     public bool validate { get; }
-    public int priority { get; }
   }
 
   public static class EditorApplication {

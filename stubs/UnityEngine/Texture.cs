@@ -45,15 +45,11 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// Copies the active render texture's pixels, which are black since nothing is rendered.
+    /// The active render texture is black, as nothing is rendered, and so are this texture's pixels.
     /// </summary>
     public void ReadPixels(Rect source, int destX, int destY) {
       if (RenderTexture.active == null) {
         throw new InvalidOperationException("ReadPixels needs an active RenderTexture.");
-      }
-      for (int y = 0; y < (int)source.height && destY + y < height; y++) {
-        int w = Math.Min((int)source.width, width - destX);
-        Array.Clear(m_pixels, ((destY + y) * width + destX) * m_channels, w * m_channels);
       }
     }
 

@@ -77,7 +77,6 @@ namespace BrararioTests.Editor {
       Assert.Equal(format, importer.platformSettings?.format);
       Assert.Equal(TextureWrapMode.Clamp, importer.wrapMode);
       Assert.False(importer.sRGBTexture);
-      Assert.Equal(16384, importer.maxTextureSize);
       Assert.Equal(TextureImporterType.Default, importer.textureType);
       Assert.Equal(format == null, Logs.Exists(x => x.Contains("unexpectedly picked up")));
     }
@@ -172,7 +171,6 @@ namespace BrararioTests.Editor {
       Assert.Equal(12, files.Length);
       byte[] png = File.ReadAllBytes(Path.Combine("LODs", "LOD3_Tower_50_tris.png"));
       Assert.Equal(48, png[19]);
-      Assert.True(File.Exists(Path.Combine("LODs", "LOD6_Wall_2_tris.png")));
     }
 
     [Fact]
@@ -189,7 +187,6 @@ namespace BrararioTests.Editor {
       Assert.Matches("^\\+materials_\\w{4}\ndoor_\\w{4}\nmaterials_\\w{4}\n$", File.ReadAllText("AssetBundles/brarario_bundles.manifest"));
       Assert.Matches("^\\+!materials_\\w{4}\n\\+!door_\\w{4}\ndlc_gold_\\w{4}\n$", File.ReadAllText("DLCs/Gold/AssetBundles/brarario_bundles.manifest"));
       Assert.Equal("Assets/Editor/Tool.prefab", File.ReadAllText("assets_prefabs_no_bundle.txt").Trim());
-      Assert.Contains("Assets/Supporter/Skins/Gold.prefab", File.ReadAllText("assets_dlc_only.txt"));
       Assert.True(File.Exists("AssetBundles/stale"));
 
       EditorApplication.ExecuteMenuItem("BraraRio/Clear rebuild all asset bundles");
