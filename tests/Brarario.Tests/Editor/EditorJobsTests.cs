@@ -186,7 +186,7 @@ namespace BrararioTests.Editor {
       Assert.Contains(Logs, x => x.StartsWith("Asset bundles built successfully"));
       Assert.Matches("^\\+materials_\\w{4}\ndoor_\\w{4}\nmaterials_\\w{4}\n$", File.ReadAllText("AssetBundles/brarario_bundles.manifest"));
       Assert.Matches("^\\+!materials_\\w{4}\n\\+!door_\\w{4}\ndlc_gold_\\w{4}\n$", File.ReadAllText("DLCs/Gold/AssetBundles/brarario_bundles.manifest"));
-      Assert.Equal("Assets/Editor/Tool.prefab", File.ReadAllText("assets_prefabs_no_bundle.txt").Trim());
+      Assert.Equal("none\n    Assets/Editor/Tool.prefab", File.ReadAllText("assets_prefabs_no_bundle.txt").Trim());
       Assert.True(File.Exists("AssetBundles/stale"));
 
       EditorApplication.ExecuteMenuItem("BraraRio/Clear rebuild all asset bundles");

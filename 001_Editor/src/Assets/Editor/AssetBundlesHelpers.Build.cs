@@ -30,7 +30,7 @@ namespace Assets.Editor
       var common = new Lyst<(string path, string bundleName)>();
       var devOnly = new Lyst<(string path, string bundleName)>();
       var dlcOnly = new Lyst<(string path, string bundleName)>();
-      var noBundle = new Lyst<string>();
+      var noBundle = new Lyst<(string path, string bundleName)>();
       string[] ruleFiles = { COMBINE_ASSET_FILE_NAME, SPLIT_BY_DASH_ASSET_FILE_NAME, DEV_ONLY_FILE_NAME, DLC_ONLY_FILE_NAME };
       try
       {
@@ -43,7 +43,7 @@ namespace Assets.Editor
           {
             if (path.EndsWith(PREFAB_EXT, StringComparison.Ordinal))
             {
-              noBundle.Add(path);
+              noBundle.Add((path, "none"));
             }
 
             continue;
@@ -61,7 +61,7 @@ namespace Assets.Editor
         File.WriteAllText(Path.Combine(resultsDirPath, RESULTS_COMMON), validateAssets(common));
         File.WriteAllText(Path.Combine(resultsDirPath, RESULTS_DEV_ONLY), validateAssets(devOnly));
         File.WriteAllText(Path.Combine(resultsDirPath, RESULTS_DLC_ONLY), validateAssets(dlcOnly));
-        File.WriteAllLines(Path.Combine(resultsDirPath, RESULTS_NO_BUNDLE), noBundle);
+        File.WriteAllText(Path.Combine(resultsDirPath, RESULTS_NO_BUNDLE), validateAssets(noBundle));
 
         if (clearRebuild && Directory.Exists(outputPath))
         {
