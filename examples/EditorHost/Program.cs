@@ -127,7 +127,7 @@ static class Program {
   private static GameObject find(string name) =>
     Object.FindObjectsOfType<Transform>(true).First(t => t.name == name).gameObject;
 
-  private static Type findType(string name) => AppDomain.CurrentDomain.GetAssemblies()
+  private static Type findType(string name) => typeof(LodHelpers).Assembly.GetReferencedAssemblies().Select(Assembly.Load)
     .SelectMany(a => a.GetTypes()).First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 
   /// <summary>
@@ -152,6 +152,7 @@ static class Program {
     value == "null" ? null
     : type == typeof(Material) ? material(value)
     : type == typeof(string) ? value
+    : type.IsEnum ? Enum.Parse(type, value)
     : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 
   private static void printWizard() {
@@ -179,8 +180,8 @@ static class Program {
 
   private static void showObject(Transform t, string indent) {
     var r = t.GetComponent<Renderer>();
-    int tris = (t.GetComponent<MeshFilter>()?.sharedMesh?.triangles.Length ?? 0) / 3;
-    string extra = r != null ? $" material {r.sharedMaterial?.name ?? "none"}, {tris} tris, bounds {r.bounds}" : "";
+    Mesh mesh = t.GetComponent<MeshFilter>()?.sharedMesh;
+    string extra = r != null ? $" material {r.sharedMaterial?.name ?? "none"}, {mesh?.vertexCount ?? 0} vertices, {(mesh?.triangles.Length ?? 0) / 3} tris, bounds {r.bounds}" : "";
     Console.WriteLine($"{indent}{t.name}{(t.gameObject.activeSelf ? "" : " (inactive)")}{extra}");
     foreach (Transform child in t) {
       showObject(child, indent + "  ");
