@@ -1,0 +1,3 @@
+namespace Brarario.Base {
+  public class BaseMod { }
+}

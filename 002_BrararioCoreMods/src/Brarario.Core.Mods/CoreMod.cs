@@ -1,0 +1,3 @@
+namespace Brarario.Core.Mods {
+  public class CoreMod { }
+}

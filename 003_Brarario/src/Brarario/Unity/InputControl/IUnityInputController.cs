@@ -1,0 +1,3 @@
+namespace Brarario.Unity.InputControl {
+  public interface IUnityInputController { }
+}
