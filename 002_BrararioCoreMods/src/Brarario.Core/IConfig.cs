@@ -1,0 +1,3 @@
+namespace Brarario.Core {
+  public interface IConfig { }
+}
