@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Serialization;
 using Brarario.Localization;
 
 namespace Brarario.Core.Game {
@@ -80,9 +81,9 @@ namespace Brarario.Core.Game {
     public int ExtraContractsProfit { get; set; }
     public bool QuickRepair { get; set; }
 
-    public LocStrFormatted Name => s_presetTexts[Preset][0];
-    public LocStrFormatted Description => s_presetTexts[Preset][1];
-    public LocStrFormatted Explanation => s_presetTexts[Preset][2];
+    [JsonIgnore] public LocStrFormatted Name => s_presetTexts[Preset][0];
+    [JsonIgnore] public LocStrFormatted Description => s_presetTexts[Preset][1];
+    [JsonIgnore] public LocStrFormatted Explanation => s_presetTexts[Preset][2];
 
     public static GameDifficultyConfig Easy() => new GameDifficultyConfig {
       Preset = nameof(Easy), ExtraStartingMaterial = 50, FuelConsumption = 75, Maintenance = 75, WorldMinesReserves = 150,

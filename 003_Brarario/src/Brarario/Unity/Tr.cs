@@ -62,5 +62,6 @@ namespace Brarario.Unity {
     /// Read by key through TrKey.
     /// </summary>
     public static readonly LocStr X_Minutes = Loc.Str("X Minutes", "{0} minutes");
+    public static readonly LocStr MapIslandSize = Loc.Str("MapIslandSize", "Island size: {0} x {1} tiles");
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using Brarario.Localization;
 using Brarario.Unity.UiFramework;
 using Brarario.Unity.UiFramework.Components;
 using Brarario.Unity.UserInterface;
@@ -46,6 +47,12 @@ internal partial class ModToggle : IUiElement {
   }
 
   public bool IsSelected() => this.m_isOn;
+
+  public void SetMod(string name, ModToggle.State state, bool isOn) {
+    ModState = state;
+    m_toggleBtn.SetText(new LocStr(name, name));
+    SetIsOn(isOn);
+  }
 
   /// <summary>
   /// NotInstalled and ModsLoadingDisabled both mean the mod is not installed. Which one applies

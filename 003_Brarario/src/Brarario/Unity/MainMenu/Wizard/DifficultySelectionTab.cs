@@ -217,11 +217,11 @@ namespace Brarario.Unity.MainMenu.Wizard {
         /// </summary>
         private ColorRgba ratingToColor(PropDifficultyRating rating) {
             switch (rating) {
-                case PropDifficultyRating.Easier:
+                case PropDifficultyRating.Easy:
                     return Builder.Style.Global.GreenForDark;
-                case PropDifficultyRating.Harder:
+                case PropDifficultyRating.Hard:
                     return Builder.Style.Global.OrangeText;
-                case PropDifficultyRating.Neutral:
+                case PropDifficultyRating.Normal:
                 default:
                     return Builder.Style.Global.Title.Color;
             }

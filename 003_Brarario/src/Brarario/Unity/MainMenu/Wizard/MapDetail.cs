@@ -228,6 +228,27 @@ namespace Brarario.Unity.MainMenu.Wizard {
             }
         }
 
+        public void SetMap(StaticIslandMapPreviewData map) {
+            m_currentMapData = map;
+            m_mapImg.SetIcon(map.PreviewPrefabPath, false);
+            m_mapTitle.SetText(map.Name);
+            m_difficultyTitle.SetText(map.Difficulty);
+            m_diffTooltip.SetText(map.DifficultyTooltip);
+            m_islandSize.SetText(Tr.MapIslandSize.Format(map.Width, map.Height).Value);
+            m_dscTxt.SetText(map.Description);
+
+            m_resourcesContainer.ClearAll();
+            m_resourcesCache.ReturnAll();
+            foreach (var resource in map.Resources) {
+                ResourceItem item = m_resourcesCache.GetView();
+                item.SetData(new ProductProto.ID(resource.Key), new QuantityLarge(resource.Value));
+                m_resourcesContainer.Append(item, 20);
+            }
+
+            m_config.CellHeightsBias = map.DifficultyConfig.CellHeightsBias;
+            m_config.MineableResourceSizeBonus = map.DifficultyConfig.MineableResourceSizeBonus;
+        }
+
         public IslandMapDifficultyConfig GetConfig() => m_config;
 
         /// <summary>

@@ -46,6 +46,23 @@ namespace Brarario.Unity.MainMenu.Wizard {
             return m_mapDetail.GetConfig();
         }
 
+        protected override void BuildUi() {
+            var menu = Builder.NewStackContainer("Maps")
+                .SetStackingDirection(StackContainer.Direction.TopToBottom)
+                .SetSizeMode(StackContainer.SizeMode.StaticDirectionAligned)
+                .SetInnerPadding(Offset.All(PREVIEW_OFFSET))
+                .SetItemSpacing(PREVIEW_OFFSET)
+                .PutToLeftOf(this, MENU_WIDTH);
+            foreach (StaticIslandMapPreviewData map in m_maps) {
+                var item = new MapMenuItem(Builder, map, onMapSelected).AppendTo(menu, PREVIEW_SIZE.y);
+                m_items.Add(item);
+            }
+
+            m_mapDetail = new MapDetail(this, Builder).PutTo(this, Offset.Left(MENU_WIDTH));
+            AddUpdater(m_mapDetail.Updater);
+            onMapSelected(m_items.First);
+        }
+
         /// <summary>
         /// A clickable preview tile. When the tile is neither hovered nor selected, its button is
         /// inset by 6 and 3 so it looks smaller, and it grows to full size on hover or selection.
