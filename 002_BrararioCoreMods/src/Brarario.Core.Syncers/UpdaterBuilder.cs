@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 
 namespace Brarario.Core.Syncers {
-  public interface IUiUpdater {
-    void Update();
-  }
-
   /// <summary>
   /// Collects observers of values; the built updater calls an observer's action on the first
   /// update and then whenever its observed value changes. A class, so helpers that get it by value
