@@ -1,5 +1,3 @@
-using System;
-
 namespace Brarario.Core.Game {
   public class RandomSeedConfig : IConfig {
     public string Seed { get; set; }
@@ -16,14 +14,14 @@ namespace Brarario.Core.Game {
   /// differs between runs, so the seed is hashed here).
   /// </summary>
   public class RandomProvider {
-    public readonly Random Random;
+    public readonly System.Random Random;
 
     public RandomProvider(RandomSeedConfig config) {
       int hash = unchecked((int)2166136261);
       foreach (char c in config.Seed) {
         hash = unchecked((hash ^ c) * 16777619);
       }
-      Random = new Random(hash);
+      Random = new System.Random(hash);
     }
   }
 }
