@@ -19,6 +19,9 @@ namespace Brarario.Collections.ImmutableCollections {
 
     public int Length => items.Length;
 
+    /// <summary>Whether this is default(ImmutableArray&lt;T&gt;) rather than an array, empty or not.</summary>
+    public bool IsDefault => m_items == null;
+
     public bool IsEmpty => Length == 0;
 
     public bool IsNotEmpty => Length != 0;

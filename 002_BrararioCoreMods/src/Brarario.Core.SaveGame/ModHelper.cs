@@ -15,14 +15,17 @@ namespace Brarario.Core.SaveGame {
     /// <summary>Null when no loaded assembly has the type.</summary>
     public static Type GetModTypeMaybe(string typeStr) => Type.GetType(typeStr, false);
 
-    /// <summary>A mod's version is its assembly's major version.</summary>
-    public static LoadedModInfo CreateModInfo(string name, Type modType) =>
-      new LoadedModInfo(name, modType.AssemblyQualifiedName, modType.Assembly.GetName().Version?.Major ?? 0);
+    public static bool IsModType(Type type) => typeof(DataOnlyMod).IsAssignableFrom(type) && !type.IsAbstract;
 
-    /// <summary>
-    /// The mods have no common base type, so a mod type is a public concrete class named *Mod.
-    /// </summary>
-    public static bool IsModType(Type type) => type.IsClass && !type.IsAbstract && type.Name.EndsWith("Mod", StringComparison.Ordinal);
+    public static AvailableModData CreateModData(Type modType, Option<string> assetsPath) =>
+      new AvailableModData(newMod(modType).Name, modType, assetsPath);
+
+    public static LoadedModInfo CreateModInfo(Type modType) {
+      DataOnlyMod mod = newMod(modType);
+      return new LoadedModInfo(mod.Name, modType.AssemblyQualifiedName, mod.Version);
+    }
+
+    private static DataOnlyMod newMod(Type modType) => (DataOnlyMod)Activator.CreateInstance(modType);
 
     /// <summary>
     /// The mod types of the assemblies in a folder and its subfolders; a mod's assets are the Assets
@@ -36,7 +39,7 @@ namespace Brarario.Core.SaveGame {
         string assets = Path.Combine(Path.GetDirectoryName(path), "Assets");
         try {
           return Assembly.LoadFrom(path).GetExportedTypes().Where(IsModType)
-            .Select(x => new AvailableModData(x.Name, x, Directory.Exists(assets) ? assets : null));
+            .Select(x => CreateModData(x, Directory.Exists(assets) ? assets : null));
         }
         catch (Exception e) when (e is BadImageFormatException || e is FileLoadException) {
           Log.Error($"Failed to load mods from '{path}': {e.Message}");

@@ -64,5 +64,19 @@ namespace Brarario.Unity {
     /// </summary>
     public static readonly LocStr X_Minutes = Loc.Str("X Minutes", "{0} minutes");
     public static readonly LocStr MapIslandSize = Loc.Str("MapIslandSize", "Island size: {0} x {1} tiles");
+    public static readonly LocStr Menu__NewGame = Loc.Str("Menu__NewGame", "New game");
+    public static readonly LocStr Menu__Credits = Loc.Str("Menu__Credits", "Credits");
+    public static readonly LocStr Menu__ReportIssue = Loc.Str("Menu__ReportIssue", "Report an issue");
+    public static readonly LocStr Menu__Discord = Loc.Str("Menu__Discord", "Join Discord");
+    public static readonly LocStr Credits__Text = Loc.Str("Credits__Text", "Brarario\n\nMade by the Brarario team.\nThanks to every player who reported an issue.");
+    public static readonly LocStr Continue__Tooltip = Loc.Str("Continue__Tooltip", "Loads the latest save");
+    public static readonly LocStr SaveIssue__Unreadable = Loc.Str("SaveIssue__Unreadable", "The save file cannot be read: {0}");
+    public static readonly LocStr SaveIssue__NewerVersion = Loc.Str("SaveIssue__NewerVersion", "The save was made by a newer version of the game (save format {0}).");
+    public static readonly LocStr SaveIssue__MissingMods = Loc.Str("SaveIssue__MissingMods", "The save needs mods that are not installed.");
+    public static readonly LocStr LoadBlocked__MissingMods = Loc.Str("LoadBlocked__MissingMods", "Tick off or install the mods that are not installed.");
+    public static readonly LocStr ModConfig__Message = Loc.Str("ModConfig__Message", "Choose the mods to load with this save.");
+    public static readonly LocStr ModConfig__Save = Loc.Str("ModConfig__Save", "Save:");
+    public static readonly LocStr ModConfig__InSave = Loc.Str("ModConfig__InSave", "Mods in the save");
+    public static readonly LocStr ModConfig__Available = Loc.Str("ModConfig__Available", "Other installed mods");
   }
 }

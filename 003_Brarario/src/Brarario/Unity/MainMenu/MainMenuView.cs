@@ -43,6 +43,7 @@ namespace Brarario.Unity.MainMenu {
     private Btn m_continueBtn;
     private Tooltip m_continueBtnTooltip;
     private SaveFileIssueDialog m_saveFileIssueDialog;
+    private Btn[] m_sideButtons;
 
     public MainMenuView(
       UiBuilder builder,
@@ -68,13 +69,50 @@ namespace Brarario.Unity.MainMenu {
       this.m_style = builder.Style;
     }
 
+    public void Build() {
+      this.m_container = this.m_builder.NewStackContainer("MainMenu", this.m_builder.MainCanvas)
+        .SetStackingDirection(StackContainer.Direction.TopToBottom)
+        .SetSizeMode(StackContainer.SizeMode.StaticDirectionAligned)
+        .PutToLeftMiddleOf(this.m_builder.MainCanvas, new Vector2(300f, 560f), Offset.Left(80f));
+      BtnStyle style = this.m_style.MainMenu.PrimaryMainMenuButton;
+      this.m_continueBtn = this.addButton(Tr.Menu__Continue, 0f, style, this.onContinueClick);
+      this.m_continueBtnTooltip = this.m_builder.AddTooltipFor(this.m_continueBtn);
+      this.m_continueBtnTooltip.SetText(Tr.Continue__Tooltip);
+      this.m_continueSaveNameTxt = this.m_builder.NewTxt("ContinueSaveName").AppendTo(this.m_container, new float?(20f), Offset.Bottom(10f));
+      this.addButton(Tr.Menu__NewGame, 10f, style, this.m_onNewGameBtnClick);
+      this.addButton(Tr.Menu__Load, 10f, style, this.m_onLoadBtnClick);
+      this.addButton(Tr.Menu__OpenSettings, 10f, style, this.m_onSettingsBtnClick);
+      this.addButton(Tr.PatchNotes, 10f, style, this.m_onPatchNotesClick);
+      this.addButton(Tr.Menu__Credits, 10f, style, this.m_onCreditsBtnClick);
+      this.addButton(Tr.QuitGame, 10f, style, this.m_onQuitGameBtnClick);
+      this.m_sideButtons = new[] {
+        this.addSideButton(Tr.Menu__ReportIssue, 76f, () => Application.OpenURL(REPORT_ISSUE_URL)),
+        this.addSideButton(Tr.Menu__Discord, 30f, () => Application.OpenURL(DISCORD_URL)),
+        this.createUpdate1Badge(),
+      };
+      this.m_sideButtons[2].PutToRightTopOf(this.m_builder.MainCanvas, new Vector2(160f, 90f), Offset.TopRight(30f, 30f));
+      this.m_saveFileIssueDialog = new SaveFileIssueDialog(this.m_builder);
+      this.SetVisibility(true);
+    }
+
+    /// <summary>
+    /// Showing the menu again retargets Continue to the latest save.
+    /// </summary>
+    public void SetVisibility(bool isVisible) {
+      this.m_container.SetVisibility(isVisible);
+      foreach (Btn btn in this.m_sideButtons)
+        btn.SetVisibility(isVisible);
+      this.m_saveInfoToContinue = Brarario.Core.FileSystemHelperExtensions.GetLatestSaveFile(this.m_fileSystemHelper);
+      this.m_continueSaveNameTxt.ValueOrNull?.SetText(this.m_saveInfoToContinue?.NameNoExtension ?? "");
+    }
+
     private void onContinueClick() {
       if (!this.m_saveInfoToContinue.HasValue)
         return;
       // If the remembered save was deleted since the menu was built, the click only refreshes the
       // target to the newest remaining save and its label; the user must click again to load it.
       // With no saves left the label becomes empty and later clicks return early.
-      if (!Brarario.Core.FileSystemHelperExtensions.FileExists(this.m_fileSystemHelper, this.m_saveInfoToContinue.Value.NameNoExtension, FileType.Sav1, false)) {
+      if (!Brarario.Core.FileSystemHelperExtensions.FileExists(this.m_fileSystemHelper, this.m_saveInfoToContinue.Value.NameNoExtension, FileType.SaveGame, false)) {
         this.m_saveInfoToContinue = Brarario.Core.FileSystemHelperExtensions.GetLatestSaveFile(this.m_fileSystemHelper);
         this.m_continueSaveNameTxt.ValueOrNull?.SetText(this.m_saveInfoToContinue?.NameNoExtension ?? "");
       }

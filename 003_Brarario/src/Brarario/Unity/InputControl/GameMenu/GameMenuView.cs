@@ -47,6 +47,18 @@ namespace Brarario.Unity.InputControl.GameMenu
             this.m_controller = controller.CheckNotNull<GameMenuController>("Fix it!");
         }
 
+        protected override void BuildWindowContent()
+        {
+            this.m_itemsContainer = this.Builder.NewStackContainer("Items")
+                .SetStackingDirection(StackContainer.Direction.TopToBottom)
+                .SetSizeMode(StackContainer.SizeMode.StaticDirectionAligned)
+                .PutTo(this.GetContentPanel());
+            this.m_quitConfirmDialog = new QuitGameConfirmDialog(this.Builder, this.onQuitConfirmed);
+            this.setupButtons();
+            this.SetContentSize(280f, this.m_itemsContainer.GetDynamicHeight());
+            this.PositionSelfToCenter();
+        }
+
         /// <summary>
         /// Returns true when the dialog was open and is now hidden, so the caller can treat the
         /// input as handled.

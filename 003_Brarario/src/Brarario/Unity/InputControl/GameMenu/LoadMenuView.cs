@@ -83,7 +83,7 @@ internal partial class LoadMenuView : WindowView
 
     m_configureModsBtn = CustomButtons.NewBtnGeneralBig(this.Builder, "ConfigureModsButton").SetText(Tr.ConfigureMods_Action).SetIcon("Assets/Unity/UserInterface/General/Configure.svg", UnityExtensions.Vector2(16), false).OnClick(onConfigureBtnClick).PlayErrorSoundWhenDisabled();
     m_configureModsBtn.PutToRightMiddleOf(panel, m_configureModsBtn.GetOptimalSize(), Offset.Right(10f + m_configureModsBtn.GetWidth()));
-    // Stays hidden until other code shows it. Nothing in this view makes it visible.
+    // Stays hidden until a selected save has mods to configure.
     m_configureModsBtn.Hide();
 
     m_deleteBtn = CustomButtons.NewBtnGeneralWide(this.Builder, "DeleteButton").SetText(Tr.DeleteSave__Action).OnClick(onDeleteClick);
@@ -206,6 +206,19 @@ internal partial class LoadMenuView : WindowView
       return m_selectedItem < m_saveFiles.Length;
     }
     return false;
+  }
+
+  /// <summary>
+  /// Load stays enabled for an unreadable save, so that its click shows why it cannot load.
+  /// </summary>
+  private void onItemSelected(int index)
+  {
+    m_selectedItem = index;
+    m_deleteBtn.Show();
+    m_modConfigDialog.SetSaveFile(m_saveFiles[index]);
+    m_configureModsBtn.SetVisibility(m_modConfigDialog.HasModsToConfigure);
+    m_loadBtn.SetEnabled(!m_modConfigDialog.IsLoadingBlockedOnMods);
+    m_loadBtnTooltip.SetText(m_modConfigDialog.IsLoadingBlockedOnMods ? Tr.LoadBlocked__MissingMods.TranslatedString : "");
   }
 
   /// <summary>

@@ -31,12 +31,48 @@ internal partial class ModConfigurationDialog : DialogView {
   public bool HasModsToConfigure => m_togglesMap.IsNotEmpty;
 
   /// <summary>
+  /// onLoad loads the save with the ticked mods.
+  /// </summary>
+  public ModConfigurationDialog(UiBuilder builder, IFileSystemHelper fileSystemHelper, IMain main, Action onLoad) : base(builder) {
+    AreModsEnabled = GlobalPlayerPrefs.EnableMods;
+    m_fileSystemHelper = fileSystemHelper;
+    m_main = main;
+    m_togglesMap = new Dict<string, ModToggle>();
+    m_togglesCache = new ViewsCacheHomogeneous<ModToggle>(() => new ModToggle(builder, updateLoadButton));
+    SetMessage(Tr.ModConfig__Message);
+    m_saveName = new TextWithIcon(builder, "Assets/Unity/UserInterface/General/Save.svg", Tr.ModConfig__Save.TranslatedString).AppendTo(Container, 25f);
+    m_modsContainer = builder.NewStackContainer("Mods").SetSizeMode(StackContainer.SizeMode.Dynamic).AppendTo(Container, 0f);
+    m_modsInSaveFileTitle = builder.NewTxt("ModsInSave").SetText(Tr.ModConfig__InSave).SetTextStyle(builder.Style.Global.Title).AppendTo(m_modsContainer, 25f);
+    m_modsAvailableTitle = builder.NewTxt("ModsAvailable").SetText(Tr.ModConfig__Available).SetTextStyle(builder.Style.Global.Title).AppendTo(m_modsContainer, 25f);
+    m_loadBtn = AppendBtnGeneral(Tr.Load_Action).OnClick(() => {
+      Hide();
+      onLoad();
+    });
+    m_loadBtnTooltip = m_loadBtn.AddToolTipAndReturn();
+    m_loadBtnTooltip.SetErrorTextStyle();
+    AppendBtnGeneral(Tr.Cancel).OnClick(Hide);
+  }
+
+  /// <summary>
+  /// Loading is blocked while a ticked mod is not installed. Also fits the dialog to its toggles.
+  /// </summary>
+  private void updateLoadButton() {
+    IsLoadingBlockedOnMods = false;
+    foreach (KeyValuePair<string, ModToggle> pair in m_togglesMap) {
+      IsLoadingBlockedOnMods |= pair.Value.IsSelected() && pair.Value.ModState != ModToggle.State.Installed;
+    }
+    m_loadBtn.SetEnabled(!IsLoadingBlockedOnMods);
+    m_loadBtnTooltip.SetText(IsLoadingBlockedOnMods ? Tr.LoadBlocked__MissingMods.TranslatedString : "");
+    Container.UpdateItemHeight(m_modsContainer, m_modsContainer.GetDynamicHeight());
+  }
+
+  /// <summary>
   /// Rebuilds every toggle for one save. FailOnFileLoad is written through ref, and the load menu
   /// checks it before loading. Mods recorded in the save are listed first, then installed extra
   /// mods that the save does not contain.
   /// </summary>
   public void SetSaveFile(SaveFileInfo saveFileInfo) {
-    ImmutableArray<LoadedModInfo> loadedModsInSave = ModHelper.LoadModsFromSaveFile(m_fileSystemHelper, saveFileInfo, ref FailOnFileLoad);
+    ImmutableArray<LoadedModInfo> loadedModsInSave = ModHelper.LoadModsFromSaveFile(m_fileSystemHelper, saveFileInfo, out FailOnFileLoad);
     m_togglesMap.Clear();
     m_togglesCache.ReturnAll();
     m_modsContainer.ClearAll();

@@ -69,7 +69,7 @@ internal class SaveMenuView : WindowView
     this.m_deleteFailDialog = new DeleteFailDialog(Builder);
 
     // Captured once here; the explorer button and the read-only path field both use this value.
-    string path = this.m_fileSystemHelper.GetDirPath(FileType.Savegame, false);
+    string path = this.m_fileSystemHelper.GetDirPath(FileType.SaveGame, false);
     
     // Adding the button to show in explorer
     int txtHeight = 30;
@@ -211,7 +211,7 @@ internal class SaveMenuView : WindowView
       string text = this.m_txtInput.GetText();
       // An existing file with this name needs confirmation first; the actual save then runs from
       // onOverwriteConfirmed.
-      if (this.m_fileSystemHelper.FileExists(text, FileType.Savegame, false))
+      if (this.m_fileSystemHelper.FileExists(text, FileType.SaveGame, false))
       {
         this.m_overwriteConfirmDialog.SetSaveFileNameAndShow(text);
         return;

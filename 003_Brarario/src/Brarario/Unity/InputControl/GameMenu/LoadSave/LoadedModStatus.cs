@@ -18,7 +18,7 @@ namespace Brarario.Unity.InputControl.GameMenu.LoadSave
         /// <summary>
         /// Name and Version come from the mod list stored in the save.
         /// </summary>
-        public LoadedModStatus(ModInfoRaw info, Type modType, bool isAvailable, bool isSelected)
+        public LoadedModStatus(LoadedModInfo info, Type modType, bool isAvailable, bool isSelected)
         {
             Name = info.Name;
             Version = info.Version;

@@ -1,0 +1,77 @@
+using System;
+using Brarario.Collections.ImmutableCollections;
+using Brarario.Core;
+using Brarario.Unity.InputControl.GameMenu;
+using Brarario.Unity.UserInterface;
+
+namespace Brarario.Unity.MainMenu {
+  /// <summary>
+  /// The main menu and the screens it opens. Each screen's owner hooks it into its button's method.
+  /// </summary>
+  internal class MainMenuController {
+    private readonly UiBuilder m_builder;
+    private readonly IFileSystemHelper m_fileSystemHelper;
+    private readonly MainMenuView m_view;
+    private readonly CreditsDialog m_creditsDialog;
+    private readonly LoadMenuView m_loadMenu;
+
+    public IMain Main { get; }
+
+    public MainMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper) {
+      Main = main;
+      m_builder = builder;
+      m_fileSystemHelper = fileSystemHelper;
+      m_view = new MainMenuView(builder, x => Main.LoadGame(x.NameNoExtension), onLoadClick, onNewGameClick,
+        onSettingsClick, Main.QuitGame, onPatchNotesClick, onCreditsClick, main, fileSystemHelper);
+      m_view.Build();
+      m_creditsDialog = new CreditsDialog(builder);
+      m_loadMenu = new LoadMenuView(main, fileSystemHelper);
+      m_loadMenu.BuildUi(builder);
+    }
+
+    public void Show(MainMenuArgs args) {
+      m_view.SetVisibility(true);
+      if (args.Message != null) {
+        Log.Error(args.Message);
+      }
+      if (args.OpenLoadMenu) {
+        onLoadClick();
+      }
+      if (args.OpenNewGameWizard) {
+        onNewGameClick();
+      }
+    }
+
+    public void Hide() {
+      m_view.SetVisibility(false);
+      m_creditsDialog.Hide();
+      m_loadMenu.Hide();
+    }
+
+    public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
+
+    public void InputUpdate() {
+      if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_loadMenu.Hide();
+      }
+    }
+
+    public void RenderUpdate(GameTime time) {
+      m_loadMenu.RenderUpdate(time);
+    }
+
+    public void SyncUpdate(GameTime time) {
+      m_loadMenu.SyncUpdate(time);
+    }
+
+    private void onNewGameClick() { }
+
+    private void onLoadClick() => m_loadMenu.Show();
+
+    private void onSettingsClick() { }
+
+    private void onPatchNotesClick() { }
+
+    private void onCreditsClick() => m_creditsDialog.Show();
+  }
+}
