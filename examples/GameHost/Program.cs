@@ -24,11 +24,14 @@ static class Program {
       string[] nameAndValue = rest.Split(' ', 2);
       switch (words[0]) {
         case "frame":
+          heldKeys.ForEach(x => Input.SetKey(x, true));
           for (int i = rest == "" ? 1 : int.Parse(rest); i > 0; i--) {
-            heldKeys.ForEach(x => Input.SetKey(x, true));
             StandInHost.RunFrame();
-            heldKeys.ForEach(x => Input.SetKey(x, false));
-            heldKeys.Clear();
+            if (heldKeys.Count > 0) {
+              heldKeys.ForEach(x => Input.SetKey(x, false));
+              heldKeys.Clear();
+              StandInHost.RunFrame();
+            }
           }
           break;
         case "key":
@@ -48,7 +51,7 @@ static class Program {
           find<Slider>(nameAndValue[0]).value = float.Parse(nameAndValue[1], CultureInfo.InvariantCulture);
           break;
         case "show":
-          foreach (GameObject root in activeObjects().Where(x => x.transform.parent == null)) {
+          foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(x => x.transform.parent == null)) {
             show(root, "");
           }
           break;
@@ -61,13 +64,14 @@ static class Program {
     }
   }
 
-  private static IEnumerable<GameObject> activeObjects() => Object.FindObjectsOfType<GameObject>();
+  /// <summary>Active objects in drawing order: a later one is drawn over an earlier one.</summary>
+  private static IEnumerable<GameObject> activeObjects() => Object.FindObjectsOfType<GameObject>()
+    .Where(x => x.transform.parent == null).SelectMany(x => x.GetComponentsInChildren<Transform>()).Select(x => x.gameObject);
 
   private static string label(GameObject go) => go.GetComponentInChildren<Text>()?.text;
 
-  /// <summary>The last match is the topmost: it is drawn last.</summary>
   private static T find<T>(string name) where T : Component =>
-    Object.FindObjectsOfType<T>().LastOrDefault(x => x.name == name) ?? throw new ArgumentException($"No active {typeof(T).Name} named '{name}'");
+    activeObjects().Select(x => x.GetComponent<T>()).LastOrDefault(x => x != null && x.name == name) ?? throw new ArgumentException($"No active {typeof(T).Name} named '{name}'");
 
   private static void click(string text, int clickCount) {
     GameObject target = activeObjects().LastOrDefault(x => x.GetComponent<IPointerClickHandler>() != null && (x.name == text || label(x) == text));
