@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.Json.Serialization;
 using Brarario.Collections.ImmutableCollections;
 
 namespace Brarario.Core.SaveGame {
@@ -14,11 +13,7 @@ namespace Brarario.Core.SaveGame {
   public class SaveFile {
     public const int FORMAT_VERSION = 1;
 
-    private static readonly JsonSerializerOptions s_options = new JsonSerializerOptions {
-      WriteIndented = true,
-      IncludeFields = true,
-      Converters = { new TypeConverter() },
-    };
+    private static readonly JsonSerializerOptions s_options = new JsonSerializerOptions { WriteIndented = true };
 
     public readonly ImmutableArray<LoadedModInfo> Mods;
     public readonly ImmutableArray<IConfig> Configs;
@@ -61,12 +56,5 @@ namespace Brarario.Core.SaveGame {
       }
     }
 
-    private class TypeConverter : JsonConverter<Type> {
-      public override Type Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
-        Type.GetType(reader.GetString(), true);
-
-      public override void Write(Utf8JsonWriter writer, Type value, JsonSerializerOptions options) =>
-        writer.WriteStringValue(value.AssemblyQualifiedName);
-    }
   }
 }

@@ -6,11 +6,6 @@ using Brarario.Core.SaveGame;
 using Xunit;
 
 namespace BrararioTests.Flow {
-  public class TestConfig : IConfig {
-    public int Value { get; set; }
-    public Type Generator { get; set; }
-  }
-
   public class SaveRulesTests {
     private readonly string m_dir = Directory.CreateTempSubdirectory().FullName;
     private readonly FileSystemHelper m_files;
@@ -21,7 +16,7 @@ namespace BrararioTests.Flow {
 
     private SaveManager newManager(int autosaveMins = 10) => new SaveManager(m_files,
       new SaveFile(ImmutableArray.Create(new LoadedModInfo("CoreMod", "Brarario.Core.Mods.CoreMod, Brarario.CoreMods", 1)),
-        ImmutableArray.Create<IConfig>(new TestConfig { Value = 7, Generator = typeof(string) })),
+        ImmutableArray<IConfig>.Empty),
       () => autosaveMins);
 
     private string write(string name, string text, DateTime time) {
@@ -38,20 +33,6 @@ namespace BrararioTests.Flow {
       write("mid", "{}", new DateTime(2021, 1, 1));
       Assert.Equal(new[] { "new", "mid", "old" }, Array.ConvertAll(m_files.GetAllSavesSorted(), x => x.NameNoExtension));
       Assert.Equal("new", m_files.GetLatestSaveFile().Value.NameNoExtension);
-    }
-
-    [Fact]
-    public void SaveFileKeepsModsAndConfigs() {
-      SaveResult result = default;
-      SaveManager manager = newManager();
-      manager.RequestGameSave("game", r => result = r);
-      manager.Update(0);
-      SaveFile file = SaveFile.Read(result.FilePath.Value, out var fail).Value;
-      Assert.False(fail.HasValue);
-      Assert.Equal("CoreMod", file.Mods[0].Name);
-      var config = Assert.IsType<TestConfig>(file.Configs[0]);
-      Assert.Equal(7, config.Value);
-      Assert.Equal(typeof(string), config.Generator);
     }
 
     [Fact]

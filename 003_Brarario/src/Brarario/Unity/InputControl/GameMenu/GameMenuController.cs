@@ -26,6 +26,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.BuildUi(builder);
       m_saveMenu = new SaveMenuView(saveManager, fileSystemHelper);
       m_saveMenu.BuildUi(builder);
+      m_saveMenu.SetOnCloseButtonClickAction(m_saveMenu.Hide);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
     }
