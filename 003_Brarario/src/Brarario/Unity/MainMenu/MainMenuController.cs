@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
+using Brarario.Core.Map;
 using Brarario.Unity.InputControl.GameMenu;
+using Brarario.Unity.MainMenu.Wizard;
 using Brarario.Unity.UserInterface;
 
 namespace Brarario.Unity.MainMenu {
@@ -14,6 +17,7 @@ namespace Brarario.Unity.MainMenu {
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
+    private NewGameWizardView m_wizard;
 
     public IMain Main { get; }
 
@@ -46,6 +50,7 @@ namespace Brarario.Unity.MainMenu {
       m_view.SetVisibility(false);
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
+      m_wizard?.Hide();
     }
 
     public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
@@ -54,17 +59,35 @@ namespace Brarario.Unity.MainMenu {
       if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_loadMenu.Hide();
       }
+      if (m_wizard?.IsVisible == true && !m_wizard.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_wizard.Hide();
+      }
     }
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.RenderUpdate(time);
+      }
     }
 
     public void SyncUpdate(GameTime time) {
       m_loadMenu.SyncUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.SyncUpdate(time);
+      }
     }
 
-    private void onNewGameClick() { }
+    /// <summary>
+    /// The wizard is made once, so reopening it keeps the last choices.
+    /// </summary>
+    private void onNewGameClick() {
+      if (m_wizard == null) {
+        m_wizard = new NewGameWizardView(this, StaticIslandMapPreviewData.LoadAll(Path.Combine(AppContext.BaseDirectory, "Data", "Maps")));
+        m_wizard.BuildUi(m_builder);
+      }
+      m_wizard.Show();
+    }
 
     private void onLoadClick() => m_loadMenu.Show();
 
