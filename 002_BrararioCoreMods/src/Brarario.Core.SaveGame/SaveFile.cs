@@ -55,6 +55,5 @@ namespace Brarario.Core.SaveGame {
         return default;
       }
     }
-
   }
 }
