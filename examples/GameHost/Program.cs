@@ -24,6 +24,8 @@ static class Program {
       string[] nameAndValue = rest.Split(' ', 2);
       switch (words[0]) {
         case "frame":
+          // Keys set by "key" are held for the first frame, then released in one more frame, so
+          // that a key pressed again is pressed anew.
           heldKeys.ForEach(x => Input.SetKey(x, true));
           for (int i = rest == "" ? 1 : int.Parse(rest); i > 0; i--) {
             StandInHost.RunFrame();

@@ -56,6 +56,8 @@ namespace Brarario.Unity {
         return;
       }
       m_gameMenu.InputUpdate();
+      m_gameMenu.SyncUpdate(time);
+      m_gameMenu.RenderUpdate(time);
       m_saveManager.Update(m_gameMenu.IsOpen ? 0 : Time.deltaTime);
     }
 

@@ -68,6 +68,10 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_loadMenu.Hide();
     }
 
+    public void RenderUpdate(GameTime time) => m_view.RenderUpdate(time);
+
+    public void SyncUpdate(GameTime time) => m_view.SyncUpdate(time);
+
     public void OnSaveGame() {
       m_saveMenu.Show();
       m_saveMenu.Reset();
