@@ -10,9 +10,9 @@ namespace Brarario.Unity.InputControl.GameMenu {
   /// </summary>
   internal class GameMenuController {
     /// <summary>
-    /// Until the shortcuts are configurable.
+    /// The in-game menu key; Escape until it is read from the configurable shortcuts.
     /// </summary>
-    private const KeyCode MENU_KEY = KeyCode.Escape;
+    private static bool isMenuKeyDown => Input.GetKeyDown(KeyCode.Escape);
 
     private readonly UiBuilder m_builder;
     private readonly GameMenuView m_view;
@@ -39,18 +39,18 @@ namespace Brarario.Unity.InputControl.GameMenu {
     /// </summary>
     public void InputUpdate() {
       if (m_saveMenu.IsVisible) {
-        if (!m_saveMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_saveMenu.InputUpdate() && isMenuKeyDown) {
           m_saveMenu.Hide();
         }
         return;
       }
       if (m_loadMenu.IsVisible) {
-        if (!m_loadMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_loadMenu.InputUpdate() && isMenuKeyDown) {
           m_loadMenu.Hide();
         }
         return;
       }
-      if (!Input.GetKeyDown(MENU_KEY) || m_view.CloseQuitDialogIfDisplayed()) {
+      if (!isMenuKeyDown || m_view.CloseQuitDialogIfDisplayed()) {
         return;
       }
       if (m_view.IsVisible) {
