@@ -13,7 +13,6 @@ namespace Brarario.Unity.MainMenu {
   /// </summary>
   internal class MainMenuController {
     private readonly UiBuilder m_builder;
-    private readonly IFileSystemHelper m_fileSystemHelper;
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
@@ -24,7 +23,6 @@ namespace Brarario.Unity.MainMenu {
     public MainMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper) {
       Main = main;
       m_builder = builder;
-      m_fileSystemHelper = fileSystemHelper;
       m_view = new MainMenuView(builder, x => Main.LoadGame(x.NameNoExtension), onLoadClick, onNewGameClick,
         onSettingsClick, Main.QuitGame, onPatchNotesClick, onCreditsClick, main, fileSystemHelper);
       m_view.Build();
