@@ -59,9 +59,6 @@ namespace Brarario.Unity.MainMenu {
       if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_loadMenu.Hide();
       }
-      if (m_wizard?.IsVisible == true && !m_wizard.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
-        m_wizard.Hide();
-      }
     }
 
     public void RenderUpdate(GameTime time) {
