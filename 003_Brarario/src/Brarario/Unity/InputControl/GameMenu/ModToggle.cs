@@ -50,7 +50,7 @@ internal partial class ModToggle : IUiElement {
 
   public void SetMod(string name, ModToggle.State state, bool isOn) {
     ModState = state;
-    m_toggleBtn.SetText(new LocStr(name, name));
+    m_toggleBtn.SetText(new LocStrFormatted(name));
     SetIsOn(isOn);
   }
 
