@@ -14,6 +14,10 @@ namespace Brarario.Core.Syncers {
 
     public Observer<T> Observe<T>(Func<T> provider) => new Observer<T>(this, provider);
 
+    /// <summary>
+    /// The view that runs the updater decides when it runs (a Tab by its own frequency), so the
+    /// frequency is not kept here.
+    /// </summary>
     public IUiUpdater Build(SyncFrequency frequency = SyncFrequency.EveryFrame) => new Updater(m_checks.ToArray());
 
     public class Observer<T> {

@@ -10,7 +10,6 @@ using Brarario.Core.Terrain.Generation;
 using Brarario.Unity;
 using Brarario.Unity.Audio;
 using Brarario.Unity.MainMenu.Wizard;
-using Brarario.Unity.UiFramework;
 using Brarario.Unity.UiFramework.Components.Tabs;
 using Brarario.Unity.UserInterface;
 using BrararioTests.Flow;
