@@ -70,13 +70,13 @@ static class Program {
   private static IEnumerable<GameObject> activeObjects() => Object.FindObjectsOfType<GameObject>()
     .Where(x => x.transform.parent == null).SelectMany(x => x.GetComponentsInChildren<Transform>()).Select(x => x.gameObject);
 
-  private static string label(GameObject go) => go.GetComponentInChildren<Text>()?.text;
+  private static bool hasLabel(GameObject go, string text) => go.GetComponentsInChildren<Text>().Any(x => x.text == text);
 
   private static T find<T>(string name) where T : Component =>
     activeObjects().Select(x => x.GetComponent<T>()).LastOrDefault(x => x != null && x.name == name) ?? throw new ArgumentException($"No active {typeof(T).Name} named '{name}'");
 
   private static void click(string text, int clickCount) {
-    GameObject target = activeObjects().LastOrDefault(x => x.GetComponent<IPointerClickHandler>() != null && (x.name == text || label(x) == text));
+    GameObject target = activeObjects().LastOrDefault(x => x.GetComponent<IPointerClickHandler>() != null && (x.name == text || hasLabel(x, text)));
     if (target == null) {
       Console.WriteLine($"Nothing to click named '{text}'");
       return;
