@@ -1,0 +1,3 @@
+namespace Brarario.Core.Entities {
+  public readonly record struct EntityId(int Value);
+}

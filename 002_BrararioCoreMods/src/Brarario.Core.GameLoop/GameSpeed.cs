@@ -1,0 +1,3 @@
+namespace Brarario.Core.GameLoop {
+  public enum GameSpeed { Paused, Normal, Fast }
+}
