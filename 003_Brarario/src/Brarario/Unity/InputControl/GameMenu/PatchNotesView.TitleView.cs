@@ -1,3 +1,5 @@
+using Brarario.Unity.UiFramework;
+
 namespace Brarario.Unity.InputControl.GameMenu
 {
     internal partial class PatchNotesView

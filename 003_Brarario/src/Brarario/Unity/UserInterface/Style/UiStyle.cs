@@ -31,6 +31,7 @@ namespace Brarario.Unity.UserInterface.Style {
       public readonly BtnStyle GeneralBtn;
       public readonly BtnStyle DangerBtn;
       public readonly BtnStyle ListMenuBtn;
+      public readonly BtnStyle ListMenuBtnSelected;
       public readonly TxtFieldStyle LightTxtFieldStyle;
 
       public GlobalStyle() {
@@ -42,6 +43,7 @@ namespace Brarario.Unity.UserInterface.Style {
         GeneralBtn = new BtnStyle(new TextStyle(DefaultPanelTextColor, 15), null, (ColorRgba)0x474747);
         DangerBtn = new BtnStyle(new TextStyle((ColorRgba)0xFFFFFF, 15, FontStyle.Bold), null, (ColorRgba)0x8C2F2F);
         ListMenuBtn = new BtnStyle(new TextStyle(DefaultPanelTextColor, 14), null, (ColorRgba)0x2E2E2E);
+        ListMenuBtnSelected = new BtnStyle(new TextStyle((ColorRgba)0xFFFFFF, 14, FontStyle.Bold), null, (ColorRgba)0x4A4A4A);
         LightTxtFieldStyle = new TxtFieldStyle(new TextStyle(DefaultPanelTextColor, 14), (ColorRgba)0x4A4A4A);
       }
     }
