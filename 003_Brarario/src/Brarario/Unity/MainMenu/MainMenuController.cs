@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
+using Brarario.Core.Utils;
 using Brarario.Unity.InputControl.GameMenu;
 using Brarario.Unity.UserInterface;
 
@@ -14,6 +16,7 @@ namespace Brarario.Unity.MainMenu {
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
+    private PatchNotesView m_patchNotes;
 
     public IMain Main { get; }
 
@@ -46,6 +49,7 @@ namespace Brarario.Unity.MainMenu {
       m_view.SetVisibility(false);
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
+      m_patchNotes?.Hide();
     }
 
     public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
@@ -58,6 +62,9 @@ namespace Brarario.Unity.MainMenu {
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
+      if (m_patchNotes?.IsVisible == true) {
+        m_patchNotes.RenderUpdate(time);
+      }
     }
 
     public void SyncUpdate(GameTime time) {
@@ -70,7 +77,18 @@ namespace Brarario.Unity.MainMenu {
 
     private void onSettingsClick() { }
 
-    private void onPatchNotesClick() { }
+    /// <summary>
+    /// Built anew on each opening: versions newer than the newest one of the last opening show as new.
+    /// </summary>
+    private void onPatchNotesClick() {
+      if (m_patchNotes != null) {
+        UnityEngine.Object.Destroy(m_patchNotes.GameObject);
+      }
+      m_patchNotes = new PatchNotesView(Tr.PatchNotes, GlobalPlayerPrefs.LastSeenPatchNotesVersion);
+      m_patchNotes.BuildUi(m_builder);
+      m_patchNotes.Show();
+      GlobalPlayerPrefs.LastSeenPatchNotesVersion = ChangelogUtils.ParseChangelog().Select(x => x.Key).FirstOrDefault() ?? "";
+    }
 
     private void onCreditsClick() => m_creditsDialog.Show();
   }

@@ -18,6 +18,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
     private readonly GameMenuView m_view;
     private readonly SaveMenuView m_saveMenu;
     private readonly LoadMenuView m_loadMenu;
+    private readonly PatchNotesView m_patchNotes;
 
     public GameMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper, ISaveManager saveManager,
         GameDifficultyConfig difficultyConfig, RandomProvider randomProvider) {
@@ -28,6 +29,8 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_saveMenu.BuildUi(builder);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
+      m_patchNotes = new PatchNotesView(Tr.PatchNotes);
+      m_patchNotes.BuildUi(builder);
     }
 
     /// <summary>The game is paused while the menu or a screen of it is open.</summary>
@@ -37,6 +40,10 @@ namespace Brarario.Unity.InputControl.GameMenu {
     /// The menu key closes the topmost dialog or screen, else opens or closes the menu.
     /// </summary>
     public void InputUpdate() {
+      if (m_patchNotes.IsVisible) {
+        m_patchNotes.RenderUpdate(new GameTime(Time.deltaTime));
+        return;
+      }
       if (m_saveMenu.IsVisible) {
         if (!m_saveMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
           m_saveMenu.Hide();
@@ -65,6 +72,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.Hide();
       m_saveMenu.Hide();
       m_loadMenu.Hide();
+      m_patchNotes.Hide();
     }
 
     public void OnSaveGame() {
@@ -76,6 +84,6 @@ namespace Brarario.Unity.InputControl.GameMenu {
 
     public void OnOpenSettings() { }
 
-    public void OnOpenPatchNotes() { }
+    public void OnOpenPatchNotes() => m_patchNotes.Show();
   }
 }
