@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
+using Brarario.Core.Map;
 using Brarario.Core.Utils;
 using Brarario.Unity.InputControl.GameMenu;
+using Brarario.Unity.MainMenu.Wizard;
 using Brarario.Unity.UserInterface;
 
 namespace Brarario.Unity.MainMenu {
@@ -12,10 +15,10 @@ namespace Brarario.Unity.MainMenu {
   /// </summary>
   internal class MainMenuController {
     private readonly UiBuilder m_builder;
-    private readonly IFileSystemHelper m_fileSystemHelper;
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
+    private NewGameWizardView m_wizard;
     private PatchNotesView m_patchNotes;
 
     public IMain Main { get; }
@@ -23,7 +26,6 @@ namespace Brarario.Unity.MainMenu {
     public MainMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper) {
       Main = main;
       m_builder = builder;
-      m_fileSystemHelper = fileSystemHelper;
       m_view = new MainMenuView(builder, x => Main.LoadGame(x.NameNoExtension), onLoadClick, onNewGameClick,
         onSettingsClick, Main.QuitGame, onPatchNotesClick, onCreditsClick, main, fileSystemHelper);
       m_view.Build();
@@ -49,6 +51,7 @@ namespace Brarario.Unity.MainMenu {
       m_view.SetVisibility(false);
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
+      m_wizard?.Hide();
       m_patchNotes?.Hide();
     }
 
@@ -58,10 +61,16 @@ namespace Brarario.Unity.MainMenu {
       if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_loadMenu.Hide();
       }
+      if (m_wizard?.IsVisible == true && !m_wizard.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_wizard.Hide();
+      }
     }
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.RenderUpdate(time);
+      }
       if (m_patchNotes?.IsVisible == true) {
         m_patchNotes.RenderUpdate(time);
       }
@@ -69,9 +78,21 @@ namespace Brarario.Unity.MainMenu {
 
     public void SyncUpdate(GameTime time) {
       m_loadMenu.SyncUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.SyncUpdate(time);
+      }
     }
 
-    private void onNewGameClick() { }
+    /// <summary>
+    /// The wizard is made once, so reopening it keeps the last choices.
+    /// </summary>
+    private void onNewGameClick() {
+      if (m_wizard == null) {
+        m_wizard = new NewGameWizardView(this, StaticIslandMapPreviewData.LoadAll(Path.Combine(AppContext.BaseDirectory, "Data", "Maps")));
+        m_wizard.BuildUi(m_builder);
+      }
+      m_wizard.Show();
+    }
 
     private void onLoadClick() => m_loadMenu.Show();
 

@@ -10,9 +10,9 @@ namespace Brarario.Unity.InputControl.GameMenu {
   /// </summary>
   internal class GameMenuController {
     /// <summary>
-    /// Until the shortcuts are configurable.
+    /// The in-game menu key; Escape until it is read from the configurable shortcuts.
     /// </summary>
-    private const KeyCode MENU_KEY = KeyCode.Escape;
+    private static bool isMenuKeyDown => Input.GetKeyDown(KeyCode.Escape);
 
     private readonly UiBuilder m_builder;
     private readonly GameMenuView m_view;
@@ -27,6 +27,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.BuildUi(builder);
       m_saveMenu = new SaveMenuView(saveManager, fileSystemHelper);
       m_saveMenu.BuildUi(builder);
+      m_saveMenu.SetOnCloseButtonClickAction(m_saveMenu.Hide);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
       m_patchNotes = new PatchNotesView(Tr.PatchNotes);
@@ -41,22 +42,22 @@ namespace Brarario.Unity.InputControl.GameMenu {
     /// </summary>
     public void InputUpdate() {
       if (m_patchNotes.IsVisible) {
-        m_patchNotes.RenderUpdate(new GameTime(Time.deltaTime));
+        // Its RenderUpdate closes it on Escape.
         return;
       }
       if (m_saveMenu.IsVisible) {
-        if (!m_saveMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_saveMenu.InputUpdate() && isMenuKeyDown) {
           m_saveMenu.Hide();
         }
         return;
       }
       if (m_loadMenu.IsVisible) {
-        if (!m_loadMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_loadMenu.InputUpdate() && isMenuKeyDown) {
           m_loadMenu.Hide();
         }
         return;
       }
-      if (!Input.GetKeyDown(MENU_KEY) || m_view.CloseQuitDialogIfDisplayed()) {
+      if (!isMenuKeyDown || m_view.CloseQuitDialogIfDisplayed()) {
         return;
       }
       if (m_view.IsVisible) {
@@ -74,6 +75,15 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_loadMenu.Hide();
       m_patchNotes.Hide();
     }
+
+    public void RenderUpdate(GameTime time) {
+      m_view.RenderUpdate(time);
+      if (m_patchNotes.IsVisible) {
+        m_patchNotes.RenderUpdate(time);
+      }
+    }
+
+    public void SyncUpdate(GameTime time) => m_view.SyncUpdate(time);
 
     public void OnSaveGame() {
       m_saveMenu.Show();
