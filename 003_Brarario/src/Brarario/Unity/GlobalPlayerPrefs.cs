@@ -21,7 +21,7 @@ namespace Brarario.Unity {
       get => PlayerPrefs.GetInt(nameof(DisableAnonymousErrorLogs)) != 0;
       set => PlayerPrefs.SetInt(nameof(DisableAnonymousErrorLogs), value ? 1 : 0);
     }
- 
+
     /// <summary>The newest changelog version when the main menu last showed the patch notes.</summary>
     public static string LastSeenPatchNotesVersion {
       get => PlayerPrefs.GetString(nameof(LastSeenPatchNotesVersion));
