@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
 using Brarario.Core.Map;
+using Brarario.Core.Utils;
 using Brarario.Unity.InputControl.GameMenu;
 using Brarario.Unity.MainMenu.Wizard;
 using Brarario.Unity.UserInterface;
@@ -17,6 +19,7 @@ namespace Brarario.Unity.MainMenu {
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
     private NewGameWizardView m_wizard;
+    private PatchNotesView m_patchNotes;
 
     public IMain Main { get; }
 
@@ -49,6 +52,7 @@ namespace Brarario.Unity.MainMenu {
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
       m_wizard?.Hide();
+      m_patchNotes?.Hide();
     }
 
     public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
@@ -63,6 +67,9 @@ namespace Brarario.Unity.MainMenu {
       m_loadMenu.RenderUpdate(time);
       if (m_wizard?.IsVisible == true) {
         m_wizard.RenderUpdate(time);
+      }
+      if (m_patchNotes?.IsVisible == true) {
+        m_patchNotes.RenderUpdate(time);
       }
     }
 
@@ -88,7 +95,18 @@ namespace Brarario.Unity.MainMenu {
 
     private void onSettingsClick() { }
 
-    private void onPatchNotesClick() { }
+    /// <summary>
+    /// Built anew on each opening: versions newer than the newest one of the last opening show as new.
+    /// </summary>
+    private void onPatchNotesClick() {
+      if (m_patchNotes != null) {
+        UnityEngine.Object.Destroy(m_patchNotes.GameObject);
+      }
+      m_patchNotes = new PatchNotesView(Tr.PatchNotes, GlobalPlayerPrefs.LastSeenPatchNotesVersion);
+      m_patchNotes.BuildUi(m_builder);
+      m_patchNotes.Show();
+      GlobalPlayerPrefs.LastSeenPatchNotesVersion = ChangelogUtils.ParseChangelog().Select(x => x.Key).FirstOrDefault() ?? "";
+    }
 
     private void onCreditsClick() => m_creditsDialog.Show();
   }

@@ -18,6 +18,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
     private readonly GameMenuView m_view;
     private readonly SaveMenuView m_saveMenu;
     private readonly LoadMenuView m_loadMenu;
+    private readonly PatchNotesView m_patchNotes;
 
     public GameMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper, ISaveManager saveManager,
         GameDifficultyConfig difficultyConfig, RandomProvider randomProvider) {
@@ -29,6 +30,8 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_saveMenu.SetOnCloseButtonClickAction(m_saveMenu.Hide);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
+      m_patchNotes = new PatchNotesView(Tr.PatchNotes);
+      m_patchNotes.BuildUi(builder);
     }
 
     /// <summary>The game is paused while the menu or a screen of it is open.</summary>
@@ -38,6 +41,10 @@ namespace Brarario.Unity.InputControl.GameMenu {
     /// The menu key closes the topmost dialog or screen, else opens or closes the menu.
     /// </summary>
     public void InputUpdate() {
+      if (m_patchNotes.IsVisible) {
+        // Its RenderUpdate closes it on Escape.
+        return;
+      }
       if (m_saveMenu.IsVisible) {
         if (!m_saveMenu.InputUpdate() && isMenuKeyDown) {
           m_saveMenu.Hide();
@@ -66,9 +73,15 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.Hide();
       m_saveMenu.Hide();
       m_loadMenu.Hide();
+      m_patchNotes.Hide();
     }
 
-    public void RenderUpdate(GameTime time) => m_view.RenderUpdate(time);
+    public void RenderUpdate(GameTime time) {
+      m_view.RenderUpdate(time);
+      if (m_patchNotes.IsVisible) {
+        m_patchNotes.RenderUpdate(time);
+      }
+    }
 
     public void SyncUpdate(GameTime time) => m_view.SyncUpdate(time);
 
@@ -81,6 +94,6 @@ namespace Brarario.Unity.InputControl.GameMenu {
 
     public void OnOpenSettings() { }
 
-    public void OnOpenPatchNotes() { }
+    public void OnOpenPatchNotes() => m_patchNotes.Show();
   }
 }
