@@ -62,5 +62,19 @@ namespace Brarario.Unity {
     /// Read by key through TrKey.
     /// </summary>
     public static readonly LocStr X_Minutes = Loc.Str("X Minutes", "{0} minutes");
+    public static readonly LocStr VideoSettings__Resolution = Loc.Str("VideoSettings__Resolution", "Resolution");
+    public static readonly LocStr VideoSettings__DisplayMode = Loc.Str("VideoSettings__DisplayMode", "Display mode");
+    public static readonly LocStr VideoSettings__Windowed = Loc.Str("VideoSettings__Windowed", "Windowed");
+    public static readonly LocStr VideoSettings__Fullscreen = Loc.Str("VideoSettings__Fullscreen", "Fullscreen");
+    public static readonly LocStr VideoSettings__Quality = Loc.Str("VideoSettings__Quality", "Quality");
+    public static readonly LocStr KbCategory__General = Loc.Str("KbCategory__General", "General");
+    public static readonly LocStr KbCategory__Game = Loc.Str("KbCategory__Game", "Game");
+    public static readonly LocStr KbCategory__MapEditor = Loc.Str("KbCategory__MapEditor", "Map editor");
+    public static readonly LocStr Kb__OpenGameMenu = Loc.Str("Kb__OpenGameMenu", "Open menu");
+    public static readonly LocStr Kb__OpenGameMenu__Tooltip = Loc.Str("Kb__OpenGameMenu__Tooltip", "Escape always opens the menu.");
+    public static readonly LocStr Kb__TakeScreenshot = Loc.Str("Kb__TakeScreenshot", "Take screenshot");
+    public static readonly LocStr Kb__PauseGame = Loc.Str("Kb__PauseGame", "Pause game");
+    public static readonly LocStr Kb__FastCamera = Loc.Str("Kb__FastCamera", "Move camera faster (hold)");
+    public static readonly LocStr Kb__ToggleResourceOverlay = Loc.Str("Kb__ToggleResourceOverlay", "Show resources");
   }
 }

@@ -1,0 +1,7 @@
+namespace Brarario.Unity.InputControl {
+    public enum KbCategory {
+        General,
+        Game,
+        MapEditor,
+    }
+}

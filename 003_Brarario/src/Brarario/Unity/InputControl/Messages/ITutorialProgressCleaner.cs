@@ -1,0 +1,5 @@
+namespace Brarario.Unity.InputControl.Messages {
+    public interface ITutorialProgressCleaner {
+        void ResetTutorialProgress();
+    }
+}
