@@ -11,6 +11,7 @@ using Brarario.Unity.Audio;
 using Brarario.Unity.InputControl.GameMenu;
 using Brarario.Unity.MainMenu;
 using Brarario.Unity.UserInterface;
+using Brarario.Unity.Utils;
 using UnityEngine;
 
 namespace Brarario.Unity {
@@ -37,6 +38,7 @@ namespace Brarario.Unity {
     public ImmutableArray<Type> GameMods { get; private set; }
 
     private void Awake() {
+      RenderingSetting.ApplyStored();
       m_builder = new UiBuilder(new AudioDb());
       m_fileSystemHelper = new FileSystemHelper(Application.persistentDataPath);
       CoreMods = ImmutableArray.Create(ModHelper.CreateModData(typeof(CoreMod), null), ModHelper.CreateModData(typeof(BaseMod), null));

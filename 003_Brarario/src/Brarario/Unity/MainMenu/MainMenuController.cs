@@ -2,7 +2,9 @@ using System;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
 using Brarario.Unity.InputControl.GameMenu;
+using Brarario.Unity.InputControl.Messages;
 using Brarario.Unity.UserInterface;
+using Brarario.Unity.Utils;
 
 namespace Brarario.Unity.MainMenu {
   /// <summary>
@@ -14,6 +16,7 @@ namespace Brarario.Unity.MainMenu {
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
+    private readonly MainSettingsView m_settings;
 
     public IMain Main { get; }
 
@@ -27,6 +30,8 @@ namespace Brarario.Unity.MainMenu {
       m_creditsDialog = new CreditsDialog(builder);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
+      m_settings = new MainSettingsView(new UnityEngine.GameObject("CoroutineHelper").AddComponent<CoroutineHelper>(), new TutorialProgressCleaner(), RenderingSetting.All);
+      m_settings.BuildUi(builder);
     }
 
     public void Show(MainMenuArgs args) {
@@ -46,6 +51,7 @@ namespace Brarario.Unity.MainMenu {
       m_view.SetVisibility(false);
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
+      m_settings.Hide();
     }
 
     public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
@@ -54,21 +60,26 @@ namespace Brarario.Unity.MainMenu {
       if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_loadMenu.Hide();
       }
+      if (m_settings.IsVisible && !m_settings.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_settings.Hide();
+      }
     }
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
+      m_settings.RenderUpdate(time);
     }
 
     public void SyncUpdate(GameTime time) {
       m_loadMenu.SyncUpdate(time);
+      m_settings.SyncUpdate(time);
     }
 
     private void onNewGameClick() { }
 
     private void onLoadClick() => m_loadMenu.Show();
 
-    private void onSettingsClick() { }
+    private void onSettingsClick() => m_settings.Show();
 
     private void onPatchNotesClick() { }
 

@@ -1,7 +1,9 @@
 using Brarario.Core;
 using Brarario.Core.Game;
 using Brarario.Core.SaveGame;
+using Brarario.Unity.InputControl.Messages;
 using Brarario.Unity.UserInterface;
+using Brarario.Unity.Utils;
 using UnityEngine;
 
 namespace Brarario.Unity.InputControl.GameMenu {
@@ -9,15 +11,13 @@ namespace Brarario.Unity.InputControl.GameMenu {
   /// The in-game menu and the screens it opens. Each screen's owner hooks it into its On* method.
   /// </summary>
   internal class GameMenuController {
-    /// <summary>
-    /// Until the shortcuts are configurable.
-    /// </summary>
-    private const KeyCode MENU_KEY = KeyCode.Escape;
+    private static bool menuKeyDown => ShortcutsStorage.Current.OpenGameMenu.IsDown;
 
     private readonly UiBuilder m_builder;
     private readonly GameMenuView m_view;
     private readonly SaveMenuView m_saveMenu;
     private readonly LoadMenuView m_loadMenu;
+    private readonly MainSettingsView m_settings;
 
     public GameMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper, ISaveManager saveManager,
         GameDifficultyConfig difficultyConfig, RandomProvider randomProvider) {
@@ -28,28 +28,36 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_saveMenu.BuildUi(builder);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
+      m_settings = new MainSettingsView(new GameObject("CoroutineHelper").AddComponent<CoroutineHelper>(), new TutorialProgressCleaner(), RenderingSetting.All);
+      m_settings.BuildUi(builder);
     }
 
     /// <summary>The game is paused while the menu or a screen of it is open.</summary>
-    public bool IsOpen => m_view.IsVisible || m_saveMenu.IsVisible || m_loadMenu.IsVisible;
+    public bool IsOpen => m_view.IsVisible || m_saveMenu.IsVisible || m_loadMenu.IsVisible || m_settings.IsVisible;
 
     /// <summary>
     /// The menu key closes the topmost dialog or screen, else opens or closes the menu.
     /// </summary>
     public void InputUpdate() {
       if (m_saveMenu.IsVisible) {
-        if (!m_saveMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_saveMenu.InputUpdate() && menuKeyDown) {
           m_saveMenu.Hide();
         }
         return;
       }
+      if (m_settings.IsVisible) {
+        if (!m_settings.InputUpdate() && menuKeyDown) {
+          m_settings.Hide();
+        }
+        return;
+      }
       if (m_loadMenu.IsVisible) {
-        if (!m_loadMenu.InputUpdate() && Input.GetKeyDown(MENU_KEY)) {
+        if (!m_loadMenu.InputUpdate() && menuKeyDown) {
           m_loadMenu.Hide();
         }
         return;
       }
-      if (!Input.GetKeyDown(MENU_KEY) || m_view.CloseQuitDialogIfDisplayed()) {
+      if (!menuKeyDown || m_view.CloseQuitDialogIfDisplayed()) {
         return;
       }
       if (m_view.IsVisible) {
@@ -65,6 +73,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.Hide();
       m_saveMenu.Hide();
       m_loadMenu.Hide();
+      m_settings.Hide();
     }
 
     public void OnSaveGame() {
@@ -74,7 +83,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
 
     public void OnLoadGame() => m_loadMenu.Show();
 
-    public void OnOpenSettings() { }
+    public void OnOpenSettings() => m_settings.Show();
 
     public void OnOpenPatchNotes() { }
   }
