@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using Brarario.Collections.ImmutableCollections;
+using Brarario.Core;
+using Brarario.Core.Game;
 using Brarario.Core.SaveGame;
 using Brarario.Unity;
 using Brarario.Unity.Audio;
@@ -13,6 +16,7 @@ using Brarario.Unity.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using BrararioTests.Flow;
 using Xunit;
 
 namespace BrararioTests.Settings {
@@ -169,6 +173,21 @@ namespace BrararioTests.Settings {
 
       restart();
       Assert.Equal("Space", ShortcutsStorage.Current.PauseGame.Primary.ToString());
+    }
+
+    [Fact]
+    public void InGame_rebound_menu_key_opens_the_menu_and_closes_its_settings() {
+      click("ControlsTabBtn");
+      bind(kbFields()[1], KeyCode.F10);
+      click("Apply");
+      MainMb main = FlowUi.Start(Application.persistentDataPath);
+      main.StartNewGame(ImmutableArray.Create<IConfig>(GameDifficultyConfig.Normal()), ImmutableArray<Type>.Empty);
+      FlowUi.Press(KeyCode.F10);
+      FlowUi.Click("Settings");
+      Assert.True(FlowUi.IsShown("Resolution"));
+      FlowUi.Press(KeyCode.F10);
+      Assert.False(FlowUi.IsShown("Resolution"));
+      Assert.True(FlowUi.IsShown("Exit to main menu"));
     }
 
     private void assertConflict(bool isConflict, CustomInputField field, KeyCode key) {
