@@ -68,7 +68,7 @@ static class Program {
   private static IEnumerable<GameObject> activeObjects() => Object.FindObjectsOfType<GameObject>()
     .Where(x => x.transform.parent == null).SelectMany(x => x.GetComponentsInChildren<Transform>()).Select(x => x.gameObject);
 
-  private static string label(GameObject go) => go.GetComponentInChildren<Text>()?.text;
+  private static string label(GameObject go) => go.GetComponent<InputField>()?.text ?? go.GetComponentInChildren<Text>()?.text;
 
   private static T find<T>(string name) where T : Component =>
     activeObjects().Select(x => x.GetComponent<T>()).LastOrDefault(x => x != null && x.name == name) ?? throw new ArgumentException($"No active {typeof(T).Name} named '{name}'");
@@ -87,7 +87,8 @@ static class Program {
   private static void show(GameObject go, string indent) {
     string text = go.GetComponent<Text>()?.text ?? go.GetComponent<InputField>()?.text;
     bool disabled = go.GetComponent<Selectable>() is Selectable s && !s.interactable;
-    Console.WriteLine($"{indent}{go.name}{(text != null ? $" \"{text.Replace("\n", "\\n")}\"" : "")}{(disabled ? " [disabled]" : "")}");
+    bool on = go.GetComponent<Toggle>()?.isOn == true;
+    Console.WriteLine($"{indent}{go.name}{(text != null ? $" \"{text.Replace("\n", "\\n")}\"" : "")}{(disabled ? " [disabled]" : "")}{(on ? " [on]" : "")}");
     foreach (Transform child in go.transform) {
       if (child.gameObject.activeSelf) {
         show(child.gameObject, indent + "  ");
