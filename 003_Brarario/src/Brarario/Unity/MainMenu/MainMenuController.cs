@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using Brarario.Collections.ImmutableCollections;
 using Brarario.Core;
+using Brarario.Core.Map;
 using Brarario.Unity.InputControl.GameMenu;
 using Brarario.Unity.InputControl.Messages;
+using Brarario.Unity.MainMenu.Wizard;
 using Brarario.Unity.UserInterface;
 using Brarario.Unity.Utils;
 
@@ -12,18 +15,17 @@ namespace Brarario.Unity.MainMenu {
   /// </summary>
   internal class MainMenuController {
     private readonly UiBuilder m_builder;
-    private readonly IFileSystemHelper m_fileSystemHelper;
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
     private readonly MainSettingsView m_settings;
+    private NewGameWizardView m_wizard;
 
     public IMain Main { get; }
 
     public MainMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper) {
       Main = main;
       m_builder = builder;
-      m_fileSystemHelper = fileSystemHelper;
       m_view = new MainMenuView(builder, x => Main.LoadGame(x.NameNoExtension), onLoadClick, onNewGameClick,
         onSettingsClick, Main.QuitGame, onPatchNotesClick, onCreditsClick, main, fileSystemHelper);
       m_view.Build();
@@ -52,6 +54,7 @@ namespace Brarario.Unity.MainMenu {
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
       m_settings.Hide();
+      m_wizard?.Hide();
     }
 
     public void StartNewGame(ImmutableArray<IConfig> configs, ImmutableArray<Type> modTypes) => Main.StartNewGame(configs, modTypes);
@@ -63,19 +66,37 @@ namespace Brarario.Unity.MainMenu {
       if (m_settings.IsVisible && !m_settings.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_settings.Hide();
       }
+      if (m_wizard?.IsVisible == true && !m_wizard.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_wizard.Hide();
+      }
     }
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
       m_settings.RenderUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.RenderUpdate(time);
+      }
     }
 
     public void SyncUpdate(GameTime time) {
       m_loadMenu.SyncUpdate(time);
       m_settings.SyncUpdate(time);
+      if (m_wizard?.IsVisible == true) {
+        m_wizard.SyncUpdate(time);
+      }
     }
 
-    private void onNewGameClick() { }
+    /// <summary>
+    /// The wizard is made once, so reopening it keeps the last choices.
+    /// </summary>
+    private void onNewGameClick() {
+      if (m_wizard == null) {
+        m_wizard = new NewGameWizardView(this, StaticIslandMapPreviewData.LoadAll(Path.Combine(AppContext.BaseDirectory, "Data", "Maps")));
+        m_wizard.BuildUi(m_builder);
+      }
+      m_wizard.Show();
+    }
 
     private void onLoadClick() => m_loadMenu.Show();
 

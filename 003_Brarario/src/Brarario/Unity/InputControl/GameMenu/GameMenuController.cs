@@ -11,7 +11,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
   /// The in-game menu and the screens it opens. Each screen's owner hooks it into its On* method.
   /// </summary>
   internal class GameMenuController {
-    private static bool menuKeyDown => ShortcutsStorage.Current.OpenGameMenu.IsDown;
+    private static bool isMenuKeyDown => ShortcutsStorage.Current.OpenGameMenu.IsDown;
 
     private readonly UiBuilder m_builder;
     private readonly GameMenuView m_view;
@@ -26,6 +26,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_view.BuildUi(builder);
       m_saveMenu = new SaveMenuView(saveManager, fileSystemHelper);
       m_saveMenu.BuildUi(builder);
+      m_saveMenu.SetOnCloseButtonClickAction(m_saveMenu.Hide);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
       m_settings = new MainSettingsView(new GameObject("CoroutineHelper").AddComponent<CoroutineHelper>(), new TutorialProgressCleaner(), RenderingSetting.All);
@@ -40,24 +41,24 @@ namespace Brarario.Unity.InputControl.GameMenu {
     /// </summary>
     public void InputUpdate() {
       if (m_saveMenu.IsVisible) {
-        if (!m_saveMenu.InputUpdate() && menuKeyDown) {
+        if (!m_saveMenu.InputUpdate() && isMenuKeyDown) {
           m_saveMenu.Hide();
         }
         return;
       }
       if (m_settings.IsVisible) {
-        if (!m_settings.InputUpdate() && menuKeyDown) {
+        if (!m_settings.InputUpdate() && isMenuKeyDown) {
           m_settings.Hide();
         }
         return;
       }
       if (m_loadMenu.IsVisible) {
-        if (!m_loadMenu.InputUpdate() && menuKeyDown) {
+        if (!m_loadMenu.InputUpdate() && isMenuKeyDown) {
           m_loadMenu.Hide();
         }
         return;
       }
-      if (!menuKeyDown || m_view.CloseQuitDialogIfDisplayed()) {
+      if (!isMenuKeyDown || m_view.CloseQuitDialogIfDisplayed()) {
         return;
       }
       if (m_view.IsVisible) {
@@ -75,6 +76,10 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_loadMenu.Hide();
       m_settings.Hide();
     }
+
+    public void RenderUpdate(GameTime time) => m_view.RenderUpdate(time);
+
+    public void SyncUpdate(GameTime time) => m_view.SyncUpdate(time);
 
     public void OnSaveGame() {
       m_saveMenu.Show();
