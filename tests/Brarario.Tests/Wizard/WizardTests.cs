@@ -127,6 +127,7 @@ namespace BrararioTests.Wizard {
 
     [Fact]
     public void Zoom_follows_the_wheel_between_fit_to_window_and_twice_the_size() {
+      Screen.SetResolution(1920, 1080, true);
       var view = new MapZoomView();
       view.BuildUi(m_builder);
       view.SetMapAndShow(maps()[0]);

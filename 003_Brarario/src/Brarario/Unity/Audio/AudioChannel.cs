@@ -1,4 +1,7 @@
 namespace Brarario.Unity.Audio {
+  /// <summary>
+  /// UserInterface, Weather and Machines belong to EffectsGroup; every channel is under Master.
+  /// </summary>
   public enum AudioChannel {
     Master,
     Music,

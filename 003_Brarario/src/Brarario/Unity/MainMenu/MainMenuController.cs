@@ -6,8 +6,10 @@ using Brarario.Core;
 using Brarario.Core.Map;
 using Brarario.Core.Utils;
 using Brarario.Unity.InputControl.GameMenu;
+using Brarario.Unity.InputControl.Messages;
 using Brarario.Unity.MainMenu.Wizard;
 using Brarario.Unity.UserInterface;
+using Brarario.Unity.Utils;
 
 namespace Brarario.Unity.MainMenu {
   /// <summary>
@@ -18,6 +20,7 @@ namespace Brarario.Unity.MainMenu {
     private readonly MainMenuView m_view;
     private readonly CreditsDialog m_creditsDialog;
     private readonly LoadMenuView m_loadMenu;
+    private readonly MainSettingsView m_settings;
     private NewGameWizardView m_wizard;
     private PatchNotesView m_patchNotes;
 
@@ -32,6 +35,8 @@ namespace Brarario.Unity.MainMenu {
       m_creditsDialog = new CreditsDialog(builder);
       m_loadMenu = new LoadMenuView(main, fileSystemHelper);
       m_loadMenu.BuildUi(builder);
+      m_settings = new MainSettingsView(new UnityEngine.GameObject("CoroutineHelper").AddComponent<CoroutineHelper>(), new TutorialProgressCleaner(), RenderingSetting.All);
+      m_settings.BuildUi(builder);
     }
 
     public void Show(MainMenuArgs args) {
@@ -51,6 +56,7 @@ namespace Brarario.Unity.MainMenu {
       m_view.SetVisibility(false);
       m_creditsDialog.Hide();
       m_loadMenu.Hide();
+      m_settings.Hide();
       m_wizard?.Hide();
       m_patchNotes?.Hide();
     }
@@ -61,10 +67,14 @@ namespace Brarario.Unity.MainMenu {
       if (m_loadMenu.IsVisible && !m_loadMenu.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
         m_loadMenu.Hide();
       }
+      if (m_settings.IsVisible && !m_settings.InputUpdate() && UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
+        m_settings.Hide();
+      }
     }
 
     public void RenderUpdate(GameTime time) {
       m_loadMenu.RenderUpdate(time);
+      m_settings.RenderUpdate(time);
       if (m_wizard?.IsVisible == true) {
         m_wizard.RenderUpdate(time);
       }
@@ -75,6 +85,7 @@ namespace Brarario.Unity.MainMenu {
 
     public void SyncUpdate(GameTime time) {
       m_loadMenu.SyncUpdate(time);
+      m_settings.SyncUpdate(time);
       if (m_wizard?.IsVisible == true) {
         m_wizard.SyncUpdate(time);
       }
@@ -93,7 +104,7 @@ namespace Brarario.Unity.MainMenu {
 
     private void onLoadClick() => m_loadMenu.Show();
 
-    private void onSettingsClick() { }
+    private void onSettingsClick() => m_settings.Show();
 
     /// <summary>
     /// Built anew on each opening: versions newer than the newest one of the last opening show as new.

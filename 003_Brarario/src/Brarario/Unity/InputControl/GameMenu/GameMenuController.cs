@@ -1,7 +1,9 @@
 using Brarario.Core;
 using Brarario.Core.Game;
 using Brarario.Core.SaveGame;
+using Brarario.Unity.InputControl.Messages;
 using Brarario.Unity.UserInterface;
+using Brarario.Unity.Utils;
 using UnityEngine;
 
 namespace Brarario.Unity.InputControl.GameMenu {
@@ -9,16 +11,14 @@ namespace Brarario.Unity.InputControl.GameMenu {
   /// The in-game menu and the screens it opens. Each screen's owner hooks it into its On* method.
   /// </summary>
   internal class GameMenuController {
-    /// <summary>
-    /// The in-game menu key; Escape until it is read from the configurable shortcuts.
-    /// </summary>
-    private static bool isMenuKeyDown => Input.GetKeyDown(KeyCode.Escape);
+    private static bool isMenuKeyDown => ShortcutsStorage.Current.OpenGameMenu.IsDown;
 
     private readonly UiBuilder m_builder;
     private readonly GameMenuView m_view;
     private readonly SaveMenuView m_saveMenu;
     private readonly LoadMenuView m_loadMenu;
     private readonly PatchNotesView m_patchNotes;
+    private readonly MainSettingsView m_settings;
 
     public GameMenuController(IMain main, UiBuilder builder, IFileSystemHelper fileSystemHelper, ISaveManager saveManager,
         GameDifficultyConfig difficultyConfig, RandomProvider randomProvider) {
@@ -32,10 +32,12 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_loadMenu.BuildUi(builder);
       m_patchNotes = new PatchNotesView(Tr.PatchNotes);
       m_patchNotes.BuildUi(builder);
+      m_settings = new MainSettingsView(new GameObject("CoroutineHelper").AddComponent<CoroutineHelper>(), new TutorialProgressCleaner(), RenderingSetting.All);
+      m_settings.BuildUi(builder);
     }
 
     /// <summary>The game is paused while the menu or a screen of it is open.</summary>
-    public bool IsOpen => m_view.IsVisible || m_saveMenu.IsVisible || m_loadMenu.IsVisible;
+    public bool IsOpen => m_view.IsVisible || m_saveMenu.IsVisible || m_loadMenu.IsVisible || m_settings.IsVisible;
 
     /// <summary>
     /// The menu key closes the topmost dialog or screen, else opens or closes the menu.
@@ -48,6 +50,12 @@ namespace Brarario.Unity.InputControl.GameMenu {
       if (m_saveMenu.IsVisible) {
         if (!m_saveMenu.InputUpdate() && isMenuKeyDown) {
           m_saveMenu.Hide();
+        }
+        return;
+      }
+      if (m_settings.IsVisible) {
+        if (!m_settings.InputUpdate() && isMenuKeyDown) {
+          m_settings.Hide();
         }
         return;
       }
@@ -74,6 +82,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
       m_saveMenu.Hide();
       m_loadMenu.Hide();
       m_patchNotes.Hide();
+      m_settings.Hide();
     }
 
     public void RenderUpdate(GameTime time) {
@@ -92,7 +101,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
 
     public void OnLoadGame() => m_loadMenu.Show();
 
-    public void OnOpenSettings() { }
+    public void OnOpenSettings() => m_settings.Show();
 
     public void OnOpenPatchNotes() => m_patchNotes.Show();
   }
