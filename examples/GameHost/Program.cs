@@ -53,7 +53,7 @@ static class Program {
           find<Slider>(nameAndValue[0]).value = float.Parse(nameAndValue[1], CultureInfo.InvariantCulture);
           break;
         case "show":
-          foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(x => x.transform.parent == null)) {
+          foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(x => x.transform is RectTransform && x.transform.parent == null)) {
             show(root, "");
           }
           break;
