@@ -64,7 +64,7 @@ namespace Brarario.Unity.UiFramework.Components {
       return this;
     }
 
-    public Txt SetColor(ColorRgba color) {
+    internal Txt SetColor(ColorRgba color) {
       m_text.color = color.ToColor();
       return this;
     }
