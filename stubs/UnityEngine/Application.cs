@@ -25,10 +25,6 @@ namespace UnityEngine {
     /// </summary>
     public static string dataPath => AppContext.BaseDirectory;
 
-    public static bool isPlaying => true;
-
-    public static string version => "0.1.0";
-
     public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 
     public static void Quit() {
@@ -56,11 +52,7 @@ namespace UnityEngine {
   public static class Time {
     public static float deltaTime { get; internal set; } = 1f / 60f;
 
-    public static float unscaledDeltaTime => deltaTime;
-
     public static float time { get; internal set; }
-
-    public static float realtimeSinceStartup => time;
 
     public static int frameCount { get; internal set; }
   }

@@ -212,8 +212,6 @@ namespace UnityEngine {
 
     public Coroutine StartCoroutine(IEnumerator routine) => StandInHost.StartCoroutine(this, routine);
 
-    public void StopAllCoroutines() => StandInHost.StopCoroutines(this);
-
     private protected override void OnStandInDestroy() {
       s_all.Remove(this);
       StandInHost.StopCoroutines(this);
@@ -226,7 +224,4 @@ namespace UnityEngine {
 
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class ExecuteInEditMode : Attribute { }
-
-  [AttributeUsage(AttributeTargets.Class)]
-  public sealed class ExecuteAlways : Attribute { }
 }

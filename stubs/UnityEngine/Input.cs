@@ -10,19 +10,13 @@ namespace UnityEngine {
 
     public static Vector3 mousePosition { get; private set; }
 
-    public static bool anyKey => s_held.Count > 0;
-
     public static bool GetKey(KeyCode key) => s_held.Contains(key);
 
     public static bool GetKeyDown(KeyCode key) => s_held.Contains(key) && !s_heldLastFrame.Contains(key);
 
     public static bool GetKeyUp(KeyCode key) => !s_held.Contains(key) && s_heldLastFrame.Contains(key);
 
-    public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-
     public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-
-    public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
     /// <summary>
     /// Any axis name is accepted; an axis the host did not set is 0.

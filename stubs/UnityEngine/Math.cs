@@ -14,8 +14,6 @@ namespace UnityEngine {
     public static Vector2 zero => new Vector2(0, 0);
     public static Vector2 one => new Vector2(1, 1);
 
-    public float magnitude => (float)Math.Sqrt(x * x + y * y);
-
     public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -163,14 +161,7 @@ namespace UnityEngine {
     public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
 
-    public static float Abs(float f) => Math.Abs(f);
-    public static float Min(float a, float b) => Math.Min(a, b);
-    public static float Max(float a, float b) => Math.Max(a, b);
     public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
-    public static float Clamp01(float value) => Math.Clamp(value, 0f, 1f);
-    public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static int RoundToInt(float f) => (int)Math.Round(f);
-    public static bool Approximately(float a, float b) => Math.Abs(a - b) < 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
 
     /// <summary>
     /// Moves toward the target like a critically damped spring over Time.deltaTime (Unity's formula).

@@ -57,9 +57,4 @@ namespace UnityEngine {
       return result.ToArray();
     }
   }
-
-  public enum HideFlags {
-    None = 0,
-    DontSave = 52,
-  }
 }

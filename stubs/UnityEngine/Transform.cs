@@ -17,13 +17,9 @@ namespace UnityEngine {
       set => SetParent(value, true);
     }
 
-    public Transform root => m_parent == null ? this : m_parent.root;
-
     public int childCount => Children.Count;
 
     public Transform GetChild(int index) => Children[index];
-
-    public int GetSiblingIndex() => m_parent == null ? 0 : m_parent.Children.IndexOf(this);
 
     public void SetSiblingIndex(int index) {
       if (m_parent == null) {

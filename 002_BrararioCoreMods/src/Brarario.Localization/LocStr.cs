@@ -25,8 +25,6 @@ namespace Brarario.Localization {
   /// A final text, translated and with its arguments filled in.
   /// </summary>
   public readonly struct LocStrFormatted {
-    public static readonly LocStrFormatted Empty = new LocStrFormatted("");
-
     private readonly string m_value;
 
     public LocStrFormatted(string text) {

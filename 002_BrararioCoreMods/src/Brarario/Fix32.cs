@@ -10,7 +10,6 @@ namespace Brarario {
     public const int ONE_RAW = 1 << FRACTION_BITS;
 
     public static readonly Fix32 Zero = default;
-    public static readonly Fix32 One = FromRaw(ONE_RAW);
 
     public readonly int RawValue;
 
@@ -34,8 +33,6 @@ namespace Brarario {
     public int ToIntRounded() => RawValue >= 0
       ? (RawValue + ONE_RAW / 2) >> FRACTION_BITS
       : -((-RawValue + ONE_RAW / 2) >> FRACTION_BITS);
-
-    public int ToIntFloored() => RawValue >> FRACTION_BITS;
 
     public Fix32 Abs() => new Fix32(Math.Abs(RawValue));
 

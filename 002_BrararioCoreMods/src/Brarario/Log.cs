@@ -7,8 +7,6 @@ namespace Brarario {
   public static class Log {
     public static void Info(string message) => Console.WriteLine(message);
 
-    public static void Warning(string message) => Console.WriteLine("[Warning] " + message);
-
     public static void Error(string message) => Console.WriteLine("[Error] " + message);
   }
 }

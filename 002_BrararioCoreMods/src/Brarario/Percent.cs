@@ -8,9 +8,6 @@ namespace Brarario {
     public const int RAW_PER_PERCENT = 1000;
     public const int RAW_100_PERCENT = 100 * RAW_PER_PERCENT;
 
-    public static readonly Percent Zero = default;
-    public static readonly Percent Hundred = new Percent(RAW_100_PERCENT);
-
     public readonly int RawValue;
 
     private Percent(int rawValue) {

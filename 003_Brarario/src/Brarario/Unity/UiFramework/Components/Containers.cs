@@ -249,7 +249,7 @@ namespace Brarario.Unity.UiFramework.Components {
     /// Brings the scroll position back into range after the content changed.
     /// </summary>
     public void FixScroll() {
-      m_scrollRect.verticalNormalizedPosition = Mathf.Clamp01(m_scrollRect.verticalNormalizedPosition);
+      m_scrollRect.verticalNormalizedPosition = Mathf.Clamp(m_scrollRect.verticalNormalizedPosition, 0, 1);
     }
   }
 }
