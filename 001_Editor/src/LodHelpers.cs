@@ -185,12 +185,6 @@ public sealed class LodHelperWizard : ScriptableWizard
         renderScene(camera,
           System.IO.Path.Combine(path, $"LOD{lod}_{go.name}_{go.ComputeTriangleCount()}_tris"));
       }
-
-      // On an exception this re-activation is skipped, so objects can be left inactive.
-      foreach (GameObject go in Selection.gameObjects)
-      {
-        go.SetActive(true);
-      }
     }
     catch (Exception e)
     {
@@ -198,6 +192,12 @@ public sealed class LodHelperWizard : ScriptableWizard
     }
     finally
     {
+      // Re-activated here so that an exception does not leave objects inactive.
+      foreach (GameObject go in Selection.gameObjects)
+      {
+        go.SetActive(true);
+      }
+
       // The target texture is cleared before release so the scene camera does not keep a released
       // texture.
       camera.targetTexture = null;
@@ -222,6 +222,7 @@ public sealed class LodHelperWizard : ScriptableWizard
     string path = pathWithoutExt + ".png";
     System.IO.File.WriteAllBytes(path,
       renderedTexture.EncodeToPNG());
+    DestroyImmediate(renderedTexture);
     Debug.Log("File saved to: " + path);
   }
 }

@@ -95,5 +95,16 @@ namespace BrararioTests.Editor {
       Assert.False(AssetBundlesHelpers.TryDeployAssetBundles("AssetBundles", ".", manifest(("skin", new string[0])), bundleToDlc, out string error));
       Assert.Equal("DLC bundle skin does not start with prefix dlc_", error);
     }
+
+    [Fact]
+    public void Deploy_fails_for_dependency_on_another_dlc() {
+      Write("AssetBundles/dlc_skin");
+      Write("AssetBundles/dlc_hat");
+      var bundleToDlc = new Dict<string, string> { { "dlc_skin", "GoldPack" }, { "dlc_hat", "HatPack" } };
+      AssetBundleManifest m = manifest(("dlc_skin", new[] { "dlc_hat" }), ("dlc_hat", new string[0]));
+
+      Assert.False(AssetBundlesHelpers.TryDeployAssetBundles("AssetBundles", ".", m, bundleToDlc, out string error));
+      Assert.Equal("Bundle 'dlc_hat' did not pass predicate check.", error);
+    }
   }
 }

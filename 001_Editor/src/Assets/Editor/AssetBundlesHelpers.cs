@@ -255,9 +255,9 @@ namespace Assets.Editor
 
         foreach (string dep in manifest.GetDirectDependencies(name))
         {
-          if (!validateBundle(name))
+          if (!validateBundle(dep))
           {
-            err = "Bundle '" + name + "' did not pass predicate check.";
+            err = "Bundle '" + dep + "' did not pass predicate check.";
             return false;
           }
 
