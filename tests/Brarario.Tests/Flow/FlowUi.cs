@@ -39,6 +39,14 @@ namespace BrararioTests.Flow {
       StandInHost.RunFrame();
     }
 
+    /// <summary>Holds a key down for some frames, as a press that lasts longer than one frame.</summary>
+    public static void Hold(KeyCode key, int frames) {
+      Input.SetKey(key, true);
+      Frames(frames);
+      Input.SetKey(key, false);
+      StandInHost.RunFrame();
+    }
+
     public static void Frames(int count) {
       for (int i = 0; i < count; i++) {
         StandInHost.RunFrame();

@@ -69,6 +69,35 @@ namespace BrararioTests.Flow {
     }
 
     [Fact]
+    public void HeldEnterSavesOnce() {
+      startGame();
+      FlowUi.Press(KeyCode.Escape);
+      FlowUi.Click("Save game");
+      FlowUi.Click("New save");
+      FlowUi.Type("SaveNameInput", "first");
+      FlowUi.Hold(KeyCode.Return, 3);
+      Assert.True(FlowUi.IsShown("first.save"));
+      Assert.False(FlowUi.IsShown("Overwrite"));
+    }
+
+    [Fact]
+    public void HeldEnterLoadsOnce() {
+      startGame();
+      saveAs("first");
+      FlowUi.Click("Dismiss");
+      FlowUi.Click("Exit to main menu");
+      FlowUi.Click("Load game");
+      FlowUi.Click("first");
+      File.WriteAllText(savePath("first"), "broken");
+      TextWriter console = Console.Out;
+      var log = new StringWriter();
+      Console.SetOut(log);
+      FlowUi.Hold(KeyCode.Return, 3);
+      Console.SetOut(console);
+      Assert.Single(log.ToString().Split('\n'), x => x.StartsWith("[Error] Failed to load 'first'"));
+    }
+
+    [Fact]
     public void DeleteRemovesTheFileAndTheRow() {
       startGame();
       saveAs("first");

@@ -159,7 +159,7 @@ namespace Brarario.Unity.MapEditor {
             UnityEngine.Debug.Log(
                 $"Mesh created with resource volume {volumeTiles/1000}k tiles " +
                 $"in {Math.Round(ms, 3)} ms " +
-                $"({Math.Round(ms/(indices.Count/8192.0), 3)} ms per chunk) " +
+                $"({Math.Round(ms/chunksCount, 3)} ms per chunk) " +
                 $"with {BrararioMath.CeilDiv(vertices.Length, 1000)}k vertices " +
                 $"and {BrararioMath.CeilDiv(indices.Count, 1000)} indices.");
 

@@ -205,6 +205,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
             // Escape is checked before the keys are collected, so it can never become part of a
             // binding.
             if (Input.GetKey(KeyCode.Escape)) {
+                m_currentKeys.Clear();
                 m_activeBindingInProgress.Value.CancelBindingSession();
                 m_activeBindingInProgress = Option<KbTextField>.None;
                 return true;

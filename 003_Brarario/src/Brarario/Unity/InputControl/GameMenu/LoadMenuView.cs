@@ -98,12 +98,12 @@ internal partial class LoadMenuView : WindowView
   /// </summary>
   public bool InputUpdate()
   {
-    if (UnityEngine.Input.GetKey(KeyCode.Return) || UnityEngine.Input.GetKey(KeyCode.KeypadEnter))
+    if (UnityEngine.Input.GetKeyDown(KeyCode.Return) || UnityEngine.Input.GetKeyDown(KeyCode.KeypadEnter))
     {
       onLoadBtnClick();
       return true;
     }
-    if (UnityEngine.Input.GetKey(KeyCode.Escape))
+    if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
     {
       if (m_deleteConfirmDialog.IsVisible())
       {

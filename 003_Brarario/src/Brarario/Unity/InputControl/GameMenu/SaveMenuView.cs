@@ -120,13 +120,13 @@ internal class SaveMenuView : WindowView
   /// </summary>
   public bool InputUpdate()
   {
-    if (Input.GetKey(KeyCode.KeypadEnter) || Input.GetKey(KeyCode.Return))
+    if (Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return))
     {
       this.onSaveBtnClick();
       return true;
     }
     // Escape hides only the first visible dialog in this order, one dialog per call.
-    if (Input.GetKey(KeyCode.Escape))
+    if (Input.GetKeyDown(KeyCode.Escape))
     {
       if (this.m_overwriteConfirmDialog.IsVisible())
       {
