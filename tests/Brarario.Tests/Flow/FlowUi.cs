@@ -32,12 +32,7 @@ namespace BrararioTests.Flow {
     public static void Type(string fieldName, string text) =>
       Object.FindObjectsOfType<InputField>().Last(x => x.name == fieldName).text = text;
 
-    public static void Press(KeyCode key) {
-      Input.SetKey(key, true);
-      StandInHost.RunFrame();
-      Input.SetKey(key, false);
-      StandInHost.RunFrame();
-    }
+    public static void Press(KeyCode key) => Hold(key, 1);
 
     /// <summary>Holds a key down for some frames, as a press that lasts longer than one frame.</summary>
     public static void Hold(KeyCode key, int frames) {

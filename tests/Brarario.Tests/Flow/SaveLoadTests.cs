@@ -89,11 +89,11 @@ namespace BrararioTests.Flow {
       FlowUi.Click("Load game");
       FlowUi.Click("first");
       File.WriteAllText(savePath("first"), "broken");
-      TextWriter console = Console.Out;
+      TextWriter stdout = Console.Out;
       var log = new StringWriter();
       Console.SetOut(log);
       FlowUi.Hold(KeyCode.Return, 3);
-      Console.SetOut(console);
+      Console.SetOut(stdout);
       Assert.Single(log.ToString().Split('\n'), x => x.StartsWith("[Error] Failed to load 'first'"));
     }
 
