@@ -14,11 +14,11 @@ public sealed class AssignMaterialWizard : ScriptableWizard
   [MenuItem("BraraRio/Assign material recursively", isValidateFunction: false, 4)]
   private static void assignMaterial()
   {
-    var o = (AssignMaterialWizard)DisplayWizard("Assign material recursively", typeof(AssignMaterialWizard), "Assign");
-    o.Material = s_lastUsedMaterial;
+    var wizard = (AssignMaterialWizard)DisplayWizard("Assign material recursively", typeof(AssignMaterialWizard), "Assign");
+    wizard.Material = s_lastUsedMaterial;
     // Calling this here makes isValid reflect the prefilled material before the user edits
     // anything.
-    o.OnWizardUpdate();
+    wizard.OnWizardUpdate();
   }
 
   private void OnWizardUpdate()

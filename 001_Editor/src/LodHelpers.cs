@@ -27,8 +27,7 @@ public class LodHelpers : ScriptableObject
     {
       // When objects are selected, the pivot moves to the center of their combined bounds, which
       // also changes where the scene view looks afterwards.
-      Vector3 center = (sceneView.pivot = Selection.gameObjects.ComputeMaxBounds().center);
-      pivotPoint = center;
+      pivotPoint = sceneView.pivot = Selection.gameObjects.ComputeMaxBounds().center;
     }
 
     float width;
@@ -125,9 +124,9 @@ public sealed class LodHelperWizard : ScriptableWizard
   [MenuItem("BraraRio/Render LODs", isValidateFunction: false, 6)]
   private static void renderLods()
   {
-    var o =
+    var wizard =
       (LodHelperWizard)DisplayWizard("Render LODs", typeof(LodHelperWizard), "Render");
-    o.Path = System.IO.Path.GetFullPath("LODs");
+    wizard.Path = System.IO.Path.GetFullPath("LODs");
   }
 
   private void OnWizardCreate()

@@ -10,14 +10,14 @@ public sealed class ReplaceMaterialWizard : ScriptableWizard
   public Material NewMaterial;
 
   [MenuItem("BraraRio/Replace material recursively", isValidateFunction: false, 4)]
-  private static void assignMaterial()
+  private static void replaceMaterialRecursively()
   {
-    var o =
+    var wizard =
       (ReplaceMaterialWizard)DisplayWizard("Replace material recursively",
         typeof(ReplaceMaterialWizard), "Replace");
-    o.ReplacedMaterial = s_prevReplacedMaterial;
-    o.NewMaterial = s_prevNewMaterial;
-    o.OnWizardUpdate();
+    wizard.ReplacedMaterial = s_prevReplacedMaterial;
+    wizard.NewMaterial = s_prevNewMaterial;
+    wizard.OnWizardUpdate();
   }
 
   private void OnWizardUpdate()

@@ -142,24 +142,24 @@ namespace Assets.Editor
       sourceDirPath = Path.GetFullPath(sourceDirPath);
       // In BraraRio we have the data path also as the executable path.
       var bundlesForManifest = new Dict<string, Lyst<string>>();
-      foreach (string bunleName in manifest.GetAllAssetBundles())
+      foreach (string bundleName in manifest.GetAllAssetBundles())
       {
         // Dev-only bundles are neither copied nor listed in any manifest.
-        if (bunleName.StartsWith(DEV_ONLY_BUNDLE_PREFIX, StringComparison.Ordinal))
+        if (bundleName.StartsWith(DEV_ONLY_BUNDLE_PREFIX, StringComparison.Ordinal))
         {
           // Do nothing.
           continue;
         }
 
         string path;
-        if (bundleToDlc.TryGetValue(bunleName, out string dlcName))
+        if (bundleToDlc.TryGetValue(bundleName, out string dlcName))
         {
           // A bundle mapped to an add-on must carry the dlc_ prefix; otherwise deployment stops
           // without copying the remaining bundles.
-          if (!bunleName.StartsWith(DLC_ONLY_BUNDLE_PREFIX, StringComparison.Ordinal))
+          if (!bundleName.StartsWith(DLC_ONLY_BUNDLE_PREFIX, StringComparison.Ordinal))
           {
             // Mapping is wrong?
-            error = $"DLC bundle {bunleName} does not start with prefix {DLC_ONLY_BUNDLE_PREFIX}";
+            error = $"DLC bundle {bundleName} does not start with prefix {DLC_ONLY_BUNDLE_PREFIX}";
             return false;
           }
 
@@ -167,13 +167,13 @@ namespace Assets.Editor
 
           // The empty key stands for the base game, and each add-on name groups its own bundles
           // for one manifest file.
-          addBundleToManifestBuild(bunleName, dlcName);
+          addBundleToManifestBuild(bundleName, dlcName);
         }
         else
         {
           path = Path.Combine(outputRootDirPath, "AssetBundles");
 
-          addBundleToManifestBuild(bunleName, "");
+          addBundleToManifestBuild(bundleName, "");
         }
 
         path = Path.GetFullPath(path);
@@ -182,8 +182,8 @@ namespace Assets.Editor
         if (sourceDirPath != path)
         {
           Directory.CreateDirectory(path);
-          File.Copy(Path.Combine(sourceDirPath, bunleName),
-            Path.Combine(path, bunleName),
+          File.Copy(Path.Combine(sourceDirPath, bundleName),
+            Path.Combine(path, bundleName),
             overwrite: true);
         }
       }
@@ -322,7 +322,7 @@ namespace Assets.Editor
 
       string dir = Path.GetDirectoryName(path);
       string devOnlyFilePath = Path.Combine(dir, DEV_ONLY_FILE_NAME);
-      string fileName0 = Path.GetFileNameWithoutExtension(path);
+      string fileName = Path.GetFileNameWithoutExtension(path);
       string bundleOrFilePrefix = "";
 
       if (File.Exists(devOnlyFilePath))
@@ -330,7 +330,7 @@ namespace Assets.Editor
         var devOnlyFiles = File.ReadAllLines(devOnlyFilePath)
           .ToLyst(x => !string.IsNullOrEmpty(x));
         // Dev only
-        if (devOnlyFiles.IsEmpty || devOnlyFiles.Contains(fileName0))
+        if (devOnlyFiles.IsEmpty || devOnlyFiles.Contains(fileName))
         {
           isDevOnly = true;
           bundleOrFilePrefix = DEV_ONLY_BUNDLE_PREFIX;
@@ -378,7 +378,7 @@ namespace Assets.Editor
 
         if (!ok)
         {
-          Debug.LogError($"Path of asset '{fileName0}' in '{dir}' does not contain any of the " + 
+          Debug.LogError($"Path of asset '{fileName}' in '{dir}' does not contain any of the " + 
             "specified asset path segments. Either add path segment or remove this asset from DLC." +
             "Required segments:\n" +
             DLC_DIRS.JoinStrings("\n"));
@@ -386,12 +386,12 @@ namespace Assets.Editor
       }
       else
       {
-        foreach (var segmentIgnoreCase in DLC_DIRS)
+        foreach (var requiredPathSegment in DLC_DIRS)
         {
-          if (dir.Contains(segmentIgnoreCase, StringComparison.Ordinal))
+          if (dir.Contains(requiredPathSegment, StringComparison.Ordinal))
           {
-            Debug.LogError($"Path of asset '{fileName0}' in '{dir}' contains " +
-              $"'{segmentIgnoreCase}' but it is not part of any DLC, missing dlc_only.txt?");
+            Debug.LogError($"Path of asset '{fileName}' in '{dir}' contains " +
+              $"'{requiredPathSegment}' but it is not part of any DLC, missing dlc_only.txt?");
           }
         }
 
@@ -407,14 +407,14 @@ namespace Assets.Editor
       {
         if (File.Exists(Path.Combine(dir, SPLIT_BY_DASH_ASSET_FILE_NAME)))
         {
-          int i = fileName0.IndexOf('-');
+          int i = fileName.IndexOf('-');
           if (i > 0)
           {
-            bundleName = fileName0.Substring(0, i);
+            bundleName = fileName.Substring(0, i);
           }
           else
           {
-            bundleName = fileName0;
+            bundleName = fileName;
           }
 
           bundlingPath = dir;
@@ -427,7 +427,7 @@ namespace Assets.Editor
       }
       else
       {
-        bundleName = fileName0;
+        bundleName = fileName;
         bundlingPath = path;
       }
 
