@@ -46,18 +46,18 @@ internal class AudioTab : BaseSettingsTab
   private Slidder addVolumeSlider(AudioChannel channel)
   {
     var testSound = this.Builder.AudioDb.GetClonedAudio("Assets/Unity/UserInterface/Audio/ButtonClick.prefab", channel);
-    var effectsVolumeLabel = this.Builder.NewTxt("").SetTextStyle(this.Builder.Style.Global.TextControls).SetAlignment(TextAnchor.MiddleLeft);
+    var volumeLabel = this.Builder.NewTxt("").SetTextStyle(this.Builder.Style.Global.TextControls).SetAlignment(TextAnchor.MiddleLeft);
     // The minimum is 0.0001 rather than 0, so the lowest slider position never hands a zero volume
     // to the audio database.
-    Slidder volumeSlider = this.Builder.NewSlider(channel.ToString()).SimpleSlider(this.Builder.Style.Panel.Slider).SetValuesRange(0.0001f, 1f).OnValueChange((val => effectsVolumeLabel.SetText(Percent.FromFloat(val).ToStringRounded()))
-                              ,val => this.onEffectsVolumeChanged(channel, testSound, val))
-      .AppendTo(this.ControlsContainer, new Vector2?(new Vector2(BaseSettingsTab.CONTROL_WIDTH, 28f)));
+    Slidder volumeSlider = this.Builder.NewSlider(channel.ToString()).SimpleSlider(this.Builder.Style.Panel.Slider).SetValuesRange(0.0001f, 1f).OnValueChange((val => volumeLabel.SetText(Percent.FromFloat(val).ToStringRounded()))
+                              ,val => this.onVolumeChanged(channel, testSound, val))
+      .AppendTo(this.ControlsContainer, new Vector2(BaseSettingsTab.CONTROL_WIDTH, 28f));
     // The negative right offset places the percent label outside the slider's right edge.
-    effectsVolumeLabel.PutToRightOf(volumeSlider, 90f, Offset.Right(-110f));
+    volumeLabel.PutToRightOf(volumeSlider, 90f, Offset.Right(-110f));
     return volumeSlider;
   }
 
-  private void onEffectsVolumeChanged(AudioChannel channel, AudioSource testSound, float newValue)
+  private void onVolumeChanged(AudioChannel channel, AudioSource testSound, float newValue)
   {
     this.Builder.AudioDb.SetChannelVolume(channel, newValue);
     testSound.Play();

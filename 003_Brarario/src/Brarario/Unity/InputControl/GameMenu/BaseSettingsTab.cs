@@ -19,10 +19,10 @@ internal abstract class BaseSettingsTab : Tab
   protected StackContainer ControlsContainer;
 
   internal BaseSettingsTab(string name)
-    : base(name, (SyncFrequency) 0)
+    : base(name, SyncFrequency.EveryFrame)
   {
     // Values are refreshed each time the tab is shown, not just when it is built.
-    this.OnShowStart += new Action(this.RefreshValues);
+    this.OnShowStart += this.RefreshValues;
   }
 
   protected abstract void BuildSettingUi();
@@ -52,7 +52,7 @@ internal abstract class BaseSettingsTab : Tab
   /// Title rows are 30 high, like the 30-high offset panel, so both columns keep the same spacing.
   /// </summary>
   protected void AddTitle(string title) => this.Builder.NewTxt("Title").SetText(title).SetAlignment(TextAnchor.MiddleLeft).SetTextStyle(this.Builder.Style.Global.TextControls)
-    .AppendTo(this.TitlesContainer, new float?(30f), Offset.Left(10f));
+    .AppendTo(this.TitlesContainer, 30f, Offset.Left(10f));
 
   protected void AddTitleSmaller(LocStrFormatted titleStr, LocStrFormatted? tooltip = null)
   {
@@ -61,7 +61,7 @@ internal abstract class BaseSettingsTab : Tab
       .SetText(titleStr)
       .SetAlignment(TextAnchor.MiddleLeft)
       .SetTextStyle(this.Builder.Style.Global.TextControls)
-      .AppendTo(this.TitlesContainer, new float?(28f), Offset.Left(10f));
+      .AppendTo(this.TitlesContainer, 28f, Offset.Left(10f));
     if (tooltip.HasValue) this.Builder.AddTooltipForTitle(control, tooltip.Value);
   }
   
@@ -74,7 +74,7 @@ internal abstract class BaseSettingsTab : Tab
   protected void AddSuperTitle(string titleStr, bool offsetControls = false, string toolTip = null)
   {
     var control = this.Builder.NewTxt("Title").SetText(titleStr).SetAlignment(TextAnchor.MiddleLeft).SetTextStyle(this.Builder.Style.Global.Title.Extend(fontSize:14))
-      .AppendTo(this.TitlesContainer, new float?(30f));
+      .AppendTo(this.TitlesContainer, 30f);
     if(toolTip != null) this.Builder.AddTooltipForTitle(control, toolTip);
     // Adds an empty 30-high row to the controls column when the title has no control of its own,
     // keeping the columns aligned.
@@ -84,15 +84,15 @@ internal abstract class BaseSettingsTab : Tab
 
   protected TxtField AddTextField()
   {
-    var textField = this.Builder.NewTxtField("TextField", (IUiElement)this.ControlsContainer).SetStyle(this.Style.Global.LightTxtFieldStyle)
+    var textField = this.Builder.NewTxtField("TextField", this.ControlsContainer).SetStyle(this.Style.Global.LightTxtFieldStyle)
       .SetPlaceholderText("(none)")
       .SetCharLimit(20)
-      .SetBackgroundColor((ColorRgba) 3487029).AppendTo(this.ControlsContainer, new Vector2((float) BaseSettingsTab.CONTROL_WIDTH, 28f));
+      .SetBackgroundColor((ColorRgba) 0x353535).AppendTo(this.ControlsContainer, new Vector2(BaseSettingsTab.CONTROL_WIDTH, 28f));
     return textField;
   }
 
   protected void AddControlsOffset()
   {
-    this.Builder.NewPanel("Offset").AppendTo(this.ControlsContainer, new float?(30f));
+    this.Builder.NewPanel("Offset").AppendTo(this.ControlsContainer, 30f);
   }
 }

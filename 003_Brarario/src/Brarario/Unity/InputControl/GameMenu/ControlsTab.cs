@@ -55,13 +55,13 @@ namespace Brarario.Unity.InputControl.GameMenu {
                 AddControlsOffset();
                 foreach (KeyValuePair<PropertyInfo, KbAttribute> assignment in keyAssignments.Where(x => x.Value.Category == cat)) {
                     KbAttribute data = assignment.Value;
-                    PropertyInfo attr = assignment.Key;
-                    AddTitleSmaller((LocStrFormatted) data.Title, data.Tooltip);
-                    var primary = new KbTextField(ControlsContainer, this, this.Builder, attr, data, true);
+                    PropertyInfo property = assignment.Key;
+                    AddTitleSmaller(data.Title, data.Tooltip);
+                    var primary = new KbTextField(ControlsContainer, this, this.Builder, property, data, true);
                     m_allFields.Add(primary);
                     primary.AppendTo(ControlsContainer, extraSize: new Vector2(180, 28f));
                     // The secondary field is parented to the primary and placed 200px to its left.
-                    var secondary = new KbTextField(primary, this, this.Builder, attr, data, false);
+                    var secondary = new KbTextField(primary, this, this.Builder, property, data, false);
                     m_allFields.Add(secondary);
                     secondary.PutToLeftOf(primary, width: 180.0f, offset: Offset.Left(200));
                 }
@@ -271,23 +271,23 @@ namespace Brarario.Unity.InputControl.GameMenu {
         /// </summary>
         private void checkConflicts() {
             m_hasIssues = false;
-            var bindingsCount = new Dict<string, Lyst<KbTextField>>();
+            var fieldsByBinding = new Dict<string, Lyst<KbTextField>>();
             var mutuallyConflicting = new Lyst<KbTextField>();
             foreach (KbTextField field in m_allFields) {
-                field.MaskAsOk();
+                field.MarkAsOk();
                 if (field.Binding.IsEmpty) {
                     continue;
                 }
 
                 string key = field.Binding.ToString();
-                if (!bindingsCount.TryGetValue(key, out Lyst<KbTextField> items)) {
+                if (!fieldsByBinding.TryGetValue(key, out Lyst<KbTextField> items)) {
                     items = new Lyst<KbTextField>();
-                    bindingsCount.Add(key, items);
+                    fieldsByBinding.Add(key, items);
                 }
                 items.Add(field);
             }
 
-            foreach (Lyst<KbTextField> items in bindingsCount.Values) {
+            foreach (Lyst<KbTextField> items in fieldsByBinding.Values) {
                 if (items.Count <= 1) {
                     continue;
                 }
@@ -338,7 +338,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
             private readonly UiBuilder m_builder;
             private readonly TxtField m_field;
             private readonly bool m_isPrimary;
-            private readonly PropertyInfo m_attr;
+            private readonly PropertyInfo m_property;
             public readonly KbAttribute Data;
             public KeyBinding OriginalBinding { get; private set; }
             public KeyBinding Binding { get; private set; }
@@ -349,17 +349,17 @@ namespace Brarario.Unity.InputControl.GameMenu {
             public GameObject GameObject => m_field.GameObject;
             public RectTransform RectTransform => m_field.RectTransform;
 
-            public KbTextField(IUiElement parent, ControlsTab owner, UiBuilder builder, PropertyInfo attr,
+            public KbTextField(IUiElement parent, ControlsTab owner, UiBuilder builder, PropertyInfo property,
                 KbAttribute data, bool isPrimary) {
                 m_owner = owner;
                 m_builder = builder;
-                m_attr = attr;
+                m_property = property;
                 Data = data;
                 m_isPrimary = isPrimary;
                 UiStyle style = builder.Style;
                 // The constructor takes its starting value from ShortcutsStorage.Current, so the
                 // field reflects the stored settings at build time.
-                var bindings = (KeyBindings) attr.GetValue(ShortcutsStorage.Current);
+                var bindings = (KeyBindings) property.GetValue(ShortcutsStorage.Current);
                 m_field = builder.NewTxtField("TextField", parent)
                     .SetStyle(style.Global.LightTxtFieldStyle)
                     .SetPlaceholderText(Tr.KeybindingEmpty)
@@ -376,7 +376,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
                 m_field.SetBackgroundColor((ColorRgba)0x6A3434);
             }
 
-            public void MaskAsOk() {
+            public void MarkAsOk() {
                 m_field.SetBackgroundColor((ColorRgba)0x353535);
             }
 
@@ -416,13 +416,13 @@ namespace Brarario.Unity.InputControl.GameMenu {
             /// </summary>
             public void ApplyChanges() {
                 OriginalBinding = Binding;
-                var bindings = (KeyBindings) m_attr.GetValue(ShortcutsStorage.Current);
+                var bindings = (KeyBindings) m_property.GetValue(ShortcutsStorage.Current);
                 if (m_isPrimary) {
                     bindings.Primary = Binding;
                 } else {
                     bindings.Secondary = Binding;
                 }
-                m_attr.SetValue(ShortcutsStorage.Current, bindings);
+                m_property.SetValue(ShortcutsStorage.Current, bindings);
                 setSelectionMode(false);
             }
 
@@ -473,7 +473,7 @@ namespace Brarario.Unity.InputControl.GameMenu {
             }
 
             public void DefaultsRestored() {
-                var map = (KeyBindings) m_attr.GetValue(ShortcutsStorage.Current);
+                var map = (KeyBindings) m_property.GetValue(ShortcutsStorage.Current);
                 KeyBinding binding = m_isPrimary ? map.Primary : map.Secondary;
                 OriginalBinding = binding;
                 AssignBinding(binding);

@@ -44,7 +44,7 @@ namespace Brarario.Unity.InputControl.GameMenu
             this.m_saveManager = saveManager;
             m_main = main;
             this.m_onCloseAction = onCloseAction;
-            this.m_controller = controller.CheckNotNull<GameMenuController>("Fix it!");
+            this.m_controller = controller.CheckNotNull("Fix it!");
         }
 
         protected override void BuildWindowContent()
@@ -78,10 +78,10 @@ namespace Brarario.Unity.InputControl.GameMenu
             // A non-zero bottomOffset adds a gap after that button. Save and Load have no gap
             // between them.
             this.addButton(Tr.Menu__Continue, 10f, this.Style.Global.PrimaryBtn, this.m_onCloseAction);
-            this.addButton(Tr.Menu__Save, 0.0f, this.Style.Global.GeneralBtn, new Action(this.m_controller.OnSaveGame));
-            this.addButton(Tr.Menu__Load, 10f, this.Style.Global.GeneralBtn, new Action(this.m_controller.OnLoadGame));
-            this.addButton(Tr.Menu__OpenSettings, 10f, this.Style.Global.GeneralBtn, new Action(this.m_controller.OnOpenSettings));
-            this.addButton(Tr.PatchNotes, 10f, this.Style.Global.GeneralBtn, new Action(this.m_controller.OnOpenPatchNotes));
+            this.addButton(Tr.Menu__Save, 0.0f, this.Style.Global.GeneralBtn, this.m_controller.OnSaveGame);
+            this.addButton(Tr.Menu__Load, 10f, this.Style.Global.GeneralBtn, this.m_controller.OnLoadGame);
+            this.addButton(Tr.Menu__OpenSettings, 10f, this.Style.Global.GeneralBtn, this.m_controller.OnOpenSettings);
+            this.addButton(Tr.PatchNotes, 10f, this.Style.Global.GeneralBtn, this.m_controller.OnOpenPatchNotes);
             this.addButton(Tr.ExitToMainMenu, 0.0f, this.Style.Global.GeneralBtn, () =>
             {
                 // With nothing to lose, the game leaves at once without the dialog.
@@ -126,7 +126,7 @@ namespace Brarario.Unity.InputControl.GameMenu
         /// </summary>
         private Btn addButton(LocStrFormatted title, float bottomOffset, BtnStyle style, Action action)
         {
-            return this.Builder.NewBtn("button", this.m_itemsContainer).SetButtonStyle(style).SetText(title).OnClick(action).AppendTo(this.m_itemsContainer, new float?(Style.Toolbar.GameMenuButtonsHeight), Style.Toolbar.GameMenuButtonsOffset + Offset.Bottom(bottomOffset));
+            return this.Builder.NewBtn("button", this.m_itemsContainer).SetButtonStyle(style).SetText(title).OnClick(action).AppendTo(this.m_itemsContainer, Style.Toolbar.GameMenuButtonsHeight, Style.Toolbar.GameMenuButtonsOffset + Offset.Bottom(bottomOffset));
         }
     }
 }

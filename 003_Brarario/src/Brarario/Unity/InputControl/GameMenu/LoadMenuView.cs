@@ -37,7 +37,7 @@ internal partial class LoadMenuView : WindowView
     : base("LoadView", WindowView.FooterStyle.None)
   {
     m_saveFiles = Array.Empty<SaveFileInfo>();
-    m_main = main.CheckNotNull<IMain>();
+    m_main = main.CheckNotNull();
     m_fileSystemHelper = fileSystemHelper;
   }
 
@@ -55,15 +55,15 @@ internal partial class LoadMenuView : WindowView
     string path = m_fileSystemHelper.GetDirPath(FileType.SaveGame);
     int bottomRowSize = 30;
 
-    Btn btn = CustomButtons.NewBtnGeneral(this.Builder, "show").SetIcon("Assets/Unity/UserInterface/General/OpenInFolder.svg", new Offset?(Offset.All(3.0f))).AddToolTip(Tr.ShowInExplorer).OnClick(() =>
+    Btn btn = CustomButtons.NewBtnGeneral(this.Builder, "show").SetIcon("Assets/Unity/UserInterface/General/OpenInFolder.svg", Offset.All(3.0f)).AddToolTip(Tr.ShowInExplorer).OnClick(() =>
     {
       Application.OpenURL("file://" + path);
     });
     btn.PutToRightTopOf(GetContentPanel(), new Vector2(36f, 25f), Offset.TopRight(7f, 30f));
 
-    TxtField saveDirField = Builder.NewTxtField("SaveDir", GetContentPanel()).SetStyle(Builder.Style.Global.LightTxtFieldStyle).SetText(path).PutToTopOf(GetContentPanel(), (float) bottomRowSize, Offset.Top(5f) + Offset.Left(10f) + Offset.Right(btn.GetWidth() + 35f));
-    saveDirField.SetReadonlyReally(b: true);
-    ScrollableContainer scrollableContainer1 = (ScrollableContainer) Builder.NewScrollableContainer("ScrollableContainer").AddVerticalScrollbar().PutTo(GetContentPanel(), Offset.Bottom(Style.SaveLoad.BottomBtnsHolderHeight) + Offset.Top(40f));
+    TxtField saveDirField = Builder.NewTxtField("SaveDir", GetContentPanel()).SetStyle(Builder.Style.Global.LightTxtFieldStyle).SetText(path).PutToTopOf(GetContentPanel(), bottomRowSize, Offset.Top(5f) + Offset.Left(10f) + Offset.Right(btn.GetWidth() + 35f));
+    saveDirField.SetReadonlyReally(true);
+    ScrollableContainer scrollableContainer = Builder.NewScrollableContainer("ScrollableContainer").AddVerticalScrollbar().PutTo(GetContentPanel(), Offset.Bottom(Style.SaveLoad.BottomBtnsHolderHeight) + Offset.Top(40f));
 
     m_table = Builder.NewTable()
       .SetCustomRowHeight(Style.SaveLoad.TableRowHeight)
@@ -72,7 +72,7 @@ internal partial class LoadMenuView : WindowView
     m_saveNameColumn = m_table.AddTextColumn("", Style.SaveLoad.SaveNameColumnWidth);
     m_modifiedColumn = m_table.AddTextColumn(Tr.LastModified_Title.TranslatedString, Style.SaveLoad.ModifiedColumnWidth, alignment: TextAnchor.MiddleCenter);
 
-    scrollableContainer1.AddItemTop((IUiElement) m_table, entering0Elements: true);
+    scrollableContainer.AddItemTop(m_table, entering0Elements: true);
 
     Panel panel = Builder.NewPanel("BottomButtonsPanel").SetBackground(Style.SaveLoad.BottomBtnsHolderBg).PutToBottomOf(GetContentPanel(), Style.SaveLoad.BottomBtnsHolderHeight);
 

@@ -67,7 +67,7 @@ internal partial class ModConfigurationDialog : DialogView {
   }
 
   /// <summary>
-  /// Rebuilds every toggle for one save. FailOnFileLoad is written through ref, and the load menu
+  /// Rebuilds every toggle for one save. FailOnFileLoad is written through out, and the load menu
   /// checks it before loading. Mods recorded in the save are listed first, then installed extra
   /// mods that the save does not contain.
   /// </summary>
@@ -76,8 +76,8 @@ internal partial class ModConfigurationDialog : DialogView {
     m_togglesMap.Clear();
     m_togglesCache.ReturnAll();
     m_modsContainer.ClearAll();
-    bool flag1 = false;
-    bool flag2 = false;
+    bool hasModsInSave = false;
+    bool hasModsAvailable = false;
     
     m_modsContainer.Append(m_modsInSaveFileTitle, 25f);
     foreach (LoadedModInfo modInfo in loadedModsInSave) {
@@ -93,7 +93,7 @@ internal partial class ModConfigurationDialog : DialogView {
       toggleView.SetMod(modInfo.Name ?? "", isModInstalled ? ModToggle.State.Installed : (AreModsEnabled ? ModToggle.State.NotInstalled : ModToggle.State.ModsLoadingDisabled), true);
       toggleView.AppendTo(m_modsContainer, 25f);
       m_togglesMap.Add(modInfo.TypeStr, toggleView);
-      flag1 = true;
+      hasModsInSave = true;
     }
     
     m_modsContainer.Append(m_modsAvailableTitle, 25f);
@@ -104,13 +104,13 @@ internal partial class ModConfigurationDialog : DialogView {
         var toggleView = m_togglesCache.GetView();
         toggleView.SetMod(extraMod.Name ?? "", ModToggle.State.Installed, false);
         toggleView.AppendTo(m_modsContainer, 25f);
-        flag2 = true;
+        hasModsAvailable = true;
         m_togglesMap.Add(extraMod.ModType.AssemblyQualifiedName, toggleView);
       }
     }
     // Each section title is shown only if at least one toggle was added under it.
-    m_modsContainer.SetItemVisibility(m_modsInSaveFileTitle, flag1);
-    m_modsContainer.SetItemVisibility(m_modsAvailableTitle, flag2);
+    m_modsContainer.SetItemVisibility(m_modsInSaveFileTitle, hasModsInSave);
+    m_modsContainer.SetItemVisibility(m_modsAvailableTitle, hasModsAvailable);
     updateLoadButton();
     m_saveName.SetSuffixText(" " + saveFileInfo.NameNoExtension);
   }

@@ -43,7 +43,7 @@ internal partial class ModToggle : IUiElement {
     this.m_toggleBtn.SetIsOn(isOn);
     // Installed mods always use the normal text colour. Other mods use the danger colour when on
     // and a fixed packed colour when off.
-    this.m_toggleBtn.SetTextColor(this.ModState == ModToggle.State.Installed ? (ColorRgba) this.m_builder.Style.Global.Text.Color : (m_isOn ? this.m_builder.Style.Global.DangerClr : (ColorRgba) 12040119));
+    this.m_toggleBtn.SetTextColor(this.ModState == ModToggle.State.Installed ? this.m_builder.Style.Global.Text.Color : (m_isOn ? this.m_builder.Style.Global.DangerClr : (ColorRgba) 0xB7B7B7));
   }
 
   public bool IsSelected() => this.m_isOn;

@@ -77,8 +77,7 @@ namespace Brarario.Unity.InputControl.GameMenu
 
             // Compared against cleaned version names, so it is cleaned the same way before the
             // loop.
-            string markAsNewAllVersionsAfter = m_markAsNewAllVersionsAfter;
-            markAsNewAllVersionsAfter = ChangelogUtils.GetCleanVersionStr(markAsNewAllVersionsAfter);
+            string markAsNewAllVersionsAfter = ChangelogUtils.GetCleanVersionStr(m_markAsNewAllVersionsAfter);
             bool markAsNew = markAsNewAllVersionsAfter.IsNotEmpty();
             // Each section starts as possibly new only while marking is still on; once the marker
             // version is passed every later section starts as old.

@@ -15,7 +15,7 @@ namespace Brarario.Unity.InputControl.GameMenu
         {
             this.SetMessage(Tr.QuitGame__ConfirmationQuestion);
             this.AppendBtnDanger(Tr.QuitGame).OnClick(onConfirmAction);
-            this.AppendBtnGeneral(Tr.Cancel).OnClick(new Action(this.Hide));
+            this.AppendBtnGeneral(Tr.Cancel).OnClick(this.Hide);
             this.HighlightAsDanger();
         }
     }

@@ -78,7 +78,7 @@ internal class SaveMenuView : WindowView
     showInExplorerBtn.PutToRightTopOf(this.GetContentPanel(), new Vector2(36f, txtHeight-5), Offset.TopRight(5 + 2, 25 + 5));
 
     // Adding the save dir txt field
-    var dirTxt = Builder.NewTxtField("SaveDir", (IUiElement)this.GetContentPanel()).SetStyle(Builder.Style.Global.LightTxtFieldStyle).SetText(path).PutToTopOf(
+    var dirTxt = Builder.NewTxtField("SaveDir", this.GetContentPanel()).SetStyle(Builder.Style.Global.LightTxtFieldStyle).SetText(path).PutToTopOf(
                           this.GetContentPanel(), txtHeight, Offset.Top(5) + Offset.Left(10) + Offset.Right(showInExplorerBtn.GetWidth() + 35), false);
     
     dirTxt.SetReadonlyReally(true);
@@ -86,7 +86,7 @@ internal class SaveMenuView : WindowView
     var scrollableContainer = Builder.NewScrollableContainer("ScrollableContainer").AddVerticalScrollbar()
       .PutTo(this.GetContentPanel(), Offset.Bottom(Style.SaveLoad.BottomBtnsHolderHeight) + Offset.Top(40));
 
-    m_table = Builder.NewTable().SetCustomRowHeight(Style.SaveLoad.TableRowHeight).SetOnItemSelected(new Action<int>(onItemSelected)).SetOnItemDoubleClicked(new Action<int>(onItemDoubleClicked));
+    m_table = Builder.NewTable().SetCustomRowHeight(Style.SaveLoad.TableRowHeight).SetOnItemSelected(onItemSelected).SetOnItemDoubleClicked(onItemDoubleClicked);
     m_saveNameColumn = m_table.AddTextColumn("", Style.SaveLoad.SaveNameColumnWidth, alignment: TextAnchor.MiddleLeft);
     m_modifiedColumn = m_table.AddTextColumn(Tr.LastModified_Title.TranslatedString, Style.SaveLoad.ModifiedColumnWidth, alignment: TextAnchor.MiddleCenter);
     scrollableContainer.AddItemTop(this.m_table, true);
@@ -96,7 +96,7 @@ internal class SaveMenuView : WindowView
 
     m_saveBtn = CustomButtons.NewBtnPrimaryWide(Builder, "SaveButton")
                              .SetText(Tr.Save_Action)
-                             .OnClick(new Action(onSaveBtnClick))
+                             .OnClick(onSaveBtnClick)
                              .PlayErrorSoundWhenDisabled();
     m_saveBtn.PutToRightMiddleOf(panel, this.m_saveBtn.GetOptimalSize(), Offset.Right(20));
     m_deleteBtn = CustomButtons.NewBtnGeneralWide(Builder, "DeleteButton").SetText(Tr.DeleteSave__Action)
@@ -104,15 +104,15 @@ internal class SaveMenuView : WindowView
     m_deleteBtn.PutToRightMiddleOf(panel, this.m_deleteBtn.GetOptimalSize(), Offset.Right(20+this.m_saveBtn.GetOptimalWidth()+10));
     m_newSaveBtn = CustomButtons.NewBtnPrimaryWide(Builder, "NewSaveButton")
                                 .SetText(Tr.SaveNew.TranslatedString)
-                                .OnClick(new Action(onNewSaveBtnClick));
+                                .OnClick(onNewSaveBtnClick);
     m_newSaveBtn.PutToLeftMiddleOf(panel, this.m_newSaveBtn.GetOptimalSize(), Offset.Left(10));
     m_txtInput = Builder
-                 .NewTxtField("SaveNameInput", (IUiElement)panel)
+                 .NewTxtField("SaveNameInput", panel)
                  .SetStyle(Style.Global.LightTxtFieldStyle)
                  .SetPlaceholderText(Tr.SaveName_Placeholder)
-                 .SetOnValueChangedAction(new Action(this.updateSaveBtn))
+                 .SetOnValueChangedAction(this.updateSaveBtn)
                  .SetCharLimit(60)
-                 .PutToLeftMiddleOf((IUiElement) panel, Style.SaveLoad.InputFieldSize, Offset.Left(Style.Panel.Padding));
+                 .PutToLeftMiddleOf(panel, Style.SaveLoad.InputFieldSize, Offset.Left(Style.Panel.Padding));
   }
 
   /// <summary>
@@ -230,7 +230,7 @@ internal class SaveMenuView : WindowView
     if (!this.m_txtInput.IsVisible())
       return;
     string text = this.m_txtInput.GetText();
-    this.m_saveManager.RequestGameSave(text, new Action<SaveResult>(this.onSaveDone));
+    this.m_saveManager.RequestGameSave(text, this.onSaveDone);
     this.m_savePendingDialog.Show();
   }
 
@@ -244,8 +244,8 @@ internal class SaveMenuView : WindowView
     else
     {
       // With no file path the success dialog gets an empty name.
-      string saveFileNameAndShow = result.FilePath.HasValue ? Path.GetFileName(result.FilePath.Value) : "";
-      this.m_saveSuccessDialog.SetSaveFileNameAndShow(saveFileNameAndShow);
+      string fileName = result.FilePath.HasValue ? Path.GetFileName(result.FilePath.Value) : "";
+      this.m_saveSuccessDialog.SetSaveFileNameAndShow(fileName);
     }
   }
 
@@ -264,10 +264,7 @@ internal class SaveMenuView : WindowView
 
   private bool isItemSelected()
   {
-    int selectedItem = this.m_selectedItem;
-    SaveFileInfo[] saveFiles = this.m_saveFiles;
-    int length = saveFiles.Length;
-    return selectedItem >= 0 && selectedItem < length;
+    return this.m_selectedItem >= 0 && this.m_selectedItem < this.m_saveFiles.Length;
   }
 
   private void onItemSelected(int index)
@@ -335,13 +332,13 @@ internal class SaveMenuView : WindowView
       var saveFileInfo = this.m_saveFiles[index];
       this.m_saveNameColumn.UpdateCell(index, saveFileInfo.NameNoExtension);
       // Time then date of the last write, in the current culture's short formats.
-      this.m_modifiedColumn.UpdateCell(index, string.Format("{0:t} - {1:d}", (object) saveFileInfo.WriteTimestamp, (object) saveFileInfo.WriteTimestamp));
+      this.m_modifiedColumn.UpdateCell(index, string.Format("{0:t} - {1:d}", saveFileInfo.WriteTimestamp, saveFileInfo.WriteTimestamp));
     }
     // With no saves, one clickable placeholder row is added at index 0; onItemSelected treats
     // index 0 >= length 0 as "new save".
     if (this.m_saveFiles.Length == 0)
     {
-      this.m_table.AddRow((Action<int, Row>) null, false);
+      this.m_table.AddRow(null, false);
       this.m_saveNameColumn.UpdateCell(0, "< New Save >");
       this.m_modifiedColumn.UpdateCell(0, "");
     }

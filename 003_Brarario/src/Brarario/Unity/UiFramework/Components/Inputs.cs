@@ -69,11 +69,11 @@ namespace Brarario.Unity.UiFramework.Components {
     }
 
     /// <summary>
-    /// Neither typing nor clicking does anything while b holds.
+    /// Neither typing nor clicking does anything while isReadonly holds.
     /// </summary>
-    public TxtField SetReadonlyReally(bool b) {
-      m_input.readOnly = b;
-      m_input.interactable = !b;
+    public TxtField SetReadonlyReally(bool isReadonly) {
+      m_input.readOnly = isReadonly;
+      m_input.interactable = !isReadonly;
       return this;
     }
 
