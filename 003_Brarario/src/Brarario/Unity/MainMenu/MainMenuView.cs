@@ -78,7 +78,7 @@ namespace Brarario.Unity.MainMenu {
       this.m_continueBtn = this.addButton(Tr.Menu__Continue, 0f, style, this.onContinueClick);
       this.m_continueBtnTooltip = this.m_builder.AddTooltipFor(this.m_continueBtn);
       this.m_continueBtnTooltip.SetText(Tr.Continue__Tooltip);
-      this.m_continueSaveNameTxt = this.m_builder.NewTxt("ContinueSaveName").AppendTo(this.m_container, new float?(20f), Offset.Bottom(10f));
+      this.m_continueSaveNameTxt = this.m_builder.NewTxt("ContinueSaveName").AppendTo(this.m_container, 20f, Offset.Bottom(10f));
       this.addButton(Tr.Menu__NewGame, 10f, style, this.m_onNewGameBtnClick);
       this.addButton(Tr.Menu__Load, 10f, style, this.m_onLoadBtnClick);
       this.addButton(Tr.Menu__OpenSettings, 10f, style, this.m_onSettingsBtnClick);
@@ -102,7 +102,7 @@ namespace Brarario.Unity.MainMenu {
       this.m_container.SetVisibility(isVisible);
       foreach (Btn btn in this.m_sideButtons)
         btn.SetVisibility(isVisible);
-      this.m_saveInfoToContinue = Brarario.Core.FileSystemHelperExtensions.GetLatestSaveFile(this.m_fileSystemHelper);
+      this.m_saveInfoToContinue = this.m_fileSystemHelper.GetLatestSaveFile();
       this.m_continueSaveNameTxt.ValueOrNull?.SetText(this.m_saveInfoToContinue?.NameNoExtension ?? "");
     }
 
@@ -112,18 +112,18 @@ namespace Brarario.Unity.MainMenu {
       // If the remembered save was deleted since the menu was built, the click only refreshes the
       // target to the newest remaining save and its label; the user must click again to load it.
       // With no saves left the label becomes empty and later clicks return early.
-      if (!Brarario.Core.FileSystemHelperExtensions.FileExists(this.m_fileSystemHelper, this.m_saveInfoToContinue.Value.NameNoExtension, FileType.SaveGame, false)) {
-        this.m_saveInfoToContinue = Brarario.Core.FileSystemHelperExtensions.GetLatestSaveFile(this.m_fileSystemHelper);
+      if (!this.m_fileSystemHelper.FileExists(this.m_saveInfoToContinue.Value.NameNoExtension, FileType.SaveGame, false)) {
+        this.m_saveInfoToContinue = this.m_fileSystemHelper.GetLatestSaveFile();
         this.m_continueSaveNameTxt.ValueOrNull?.SetText(this.m_saveInfoToContinue?.NameNoExtension ?? "");
       }
       else {
         // A file load error takes priority over missing mods, because isMissingMods also returns
         // true on a load error and the dialog should show the more specific reason.
-        bool flag = this.isMissingMods(this.m_saveInfoToContinue.Value, out Option<LoadFailInfo> errorOnFileLoad);
+        bool hasMissingMods = this.isMissingMods(this.m_saveInfoToContinue.Value, out Option<LoadFailInfo> errorOnFileLoad);
         if (errorOnFileLoad.HasValue)
           this.m_saveFileIssueDialog.SetFileAndShow(this.m_saveInfoToContinue.Value, errorOnFileLoad.Value);
-        else if (flag)
-          this.m_saveFileIssueDialog.SetFileAndShow(this.m_saveInfoToContinue.Value, new LoadFailInfo(LoadFailInfo.Reason.MissingMods, new int?(), new LocStrFormatted?()));
+        else if (hasMissingMods)
+          this.m_saveFileIssueDialog.SetFileAndShow(this.m_saveInfoToContinue.Value, new LoadFailInfo(LoadFailInfo.Reason.MissingMods, null, null));
         else
           this.m_onGameLoadRequest(this.m_saveInfoToContinue.Value);
       }
@@ -137,13 +137,13 @@ namespace Brarario.Unity.MainMenu {
       int height = 0) {
       // A height of zero means the toolbar's default game menu button height is used, so callers
       // cannot request a zero-height button.
-      return this.m_builder.NewBtn("button", (IUiElement) this.m_container).SetButtonStyle(style).SetText((LocStrFormatted) title).OnClick(action, (Option<string>) (string) null, false).AppendTo<Btn>((IUiElement) this.m_container, new float?((float) ((height == 0 ? this.m_style.Toolbar.GameMenuButtonsHeight : height))), Offset.Bottom(bottomOffset), false);
+      return this.m_builder.NewBtn("button", this.m_container).SetButtonStyle(style).SetText(title).OnClick(action).AppendTo(this.m_container, height == 0 ? this.m_style.Toolbar.GameMenuButtonsHeight : height, Offset.Bottom(bottomOffset));
     }
 
     private Btn addSideButton(LocStrFormatted title, float bottomOffset, Action action) {
       // Side buttons are placed on the main canvas rather than in the menu container, anchored 30
       // units from the right edge with a fixed 180 by 36 size.
-      return this.m_builder.NewBtn("button", (IUiElement) this.m_builder.MainCanvas).SetButtonStyle(this.m_style.MainMenu.SideMainMenuButton).SetText(title).OnClick(action, (Option<string>) (string) null, false).TextBestFitEnabled(16).PutToRightBottomOf<Btn>(this.m_builder.MainCanvas, new Vector2(180f, 36f), Offset.Bottom(bottomOffset) + Offset.Right(30f));
+      return this.m_builder.NewBtn("button", this.m_builder.MainCanvas).SetButtonStyle(this.m_style.MainMenu.SideMainMenuButton).SetText(title).OnClick(action).TextBestFitEnabled(16).PutToRightBottomOf(this.m_builder.MainCanvas, new Vector2(180f, 36f), Offset.Bottom(bottomOffset) + Offset.Right(30f));
     }
 
     /// <summary>
@@ -152,23 +152,23 @@ namespace Brarario.Unity.MainMenu {
     /// yields false.
     /// </summary>
     private bool isMissingMods(SaveFileInfo saveInfo, out Option<LoadFailInfo> errorOnFileLoad) {
-      ImmutableArray<LoadedModInfo> immutableArray = Brarario.Core.SaveGame.ModHelper.LoadModsFromSaveFile(this.m_fileSystemHelper, saveInfo, out errorOnFileLoad);
+      ImmutableArray<LoadedModInfo> modsInSave = ModHelper.LoadModsFromSaveFile(this.m_fileSystemHelper, saveInfo, out errorOnFileLoad);
       if (errorOnFileLoad.HasValue)
         return true;
-      foreach (LoadedModInfo info in (IEnumerable<LoadedModInfo>) immutableArray) {
-        Type modTypeMaybe = Brarario.Core.SaveGame.ModHelper.GetModTypeMaybe(info.TypeStr);
+      foreach (LoadedModInfo info in modsInSave) {
+        Type modTypeMaybe = ModHelper.GetModTypeMaybe(info.TypeStr);
         // A saved mod counts as present if its type matches a core, DLC or extra mod, or if the
         // main reports it as an optional DLC. Extra mods are only checked when the type string
         // resolved to a type, so an unresolved type that is not optional DLC always counts as
         // missing.
-        if (!this.m_main.CoreMods.Any<AvailableModData>((Func<AvailableModData, bool>) (x => x.ModType == modTypeMaybe)) && !this.m_main.DlcMods.Any<AvailableModData>((Func<AvailableModData, bool>) (x => x.ModType == modTypeMaybe)) && (!this.m_main.IsOptionalDlc(info) && (modTypeMaybe == (Type) null || !this.m_main.ExtraMods.Any<AvailableModData>((Func<AvailableModData, bool>) (x => x.ModType == modTypeMaybe)))))
+        if (!this.m_main.CoreMods.Any(x => x.ModType == modTypeMaybe) && !this.m_main.DlcMods.Any(x => x.ModType == modTypeMaybe) && (!this.m_main.IsOptionalDlc(info) && (modTypeMaybe == null || !this.m_main.ExtraMods.Any(x => x.ModType == modTypeMaybe))))
           return true;
       }
       return false;
     }
 
     private Btn createUpdate1Badge() {
-      return this.m_builder.NewBtn("Update1Logo", (IUiElement) null).SetButtonStyle(new BtnStyle(new TextStyle?(new TextStyle(ColorRgba.White, 12)), new BorderStyle?(), new ColorRgba?(), new ColorRgba?(), new ColorRgba?((ColorRgba) 16774881U), new ColorRgba?((ColorRgba) 15198183U))).SetIcon("Assets/Unity/UserInterface/MainMenu/Update1Badge.png", (Offset?) null).OnClick((Action) (() => Application.OpenURL(UPDATE1_URL)), (Option<string>) (string) null, false);
+      return this.m_builder.NewBtn("Update1Logo").SetButtonStyle(new BtnStyle(new TextStyle(ColorRgba.White, 12), hoveredMaskClr: (ColorRgba) 0xFFF6E1, pressedMaskClr: (ColorRgba) 0xE7E7E7)).SetIcon("Assets/Unity/UserInterface/MainMenu/Update1Badge.png", null).OnClick(() => Application.OpenURL(UPDATE1_URL));
     }
   }
 }

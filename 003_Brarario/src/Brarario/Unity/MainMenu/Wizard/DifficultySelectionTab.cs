@@ -228,7 +228,7 @@ namespace Brarario.Unity.MainMenu.Wizard {
         }
 
         private void addTitle(LocStrFormatted title, LocStrFormatted tooltip, Panel parent) {
-            var txtField = Builder.NewTxt("Title")
+            var titleTxt = Builder.NewTxt("Title")
                                .SetText(title)
                                .SetAlignment(TextAnchor.MiddleLeft)
                                .SetTextStyle(Builder.Style.Global.TextControls)
@@ -237,7 +237,7 @@ namespace Brarario.Unity.MainMenu.Wizard {
             // A tooltip is attached only when there is tooltip text, so settings without one show
             // no hover icon.
             if (tooltip.IsNotEmpty) {
-                var tp = Builder.AddTooltipForTitle(txtField);
+                var tp = Builder.AddTooltipForTitle(titleTxt);
                 tp.SetText(tooltip);
             }
         }
@@ -257,12 +257,12 @@ namespace Brarario.Unity.MainMenu.Wizard {
 
             // Labels are added in the same order as configInfo.Options, so a dropdown index and an
             // Options index refer to the same value.
-            var options2 = new System.Collections.Generic.List<string>();
+            var options = new System.Collections.Generic.List<string>();
             foreach (T value in configInfo.Options) {
-                options2.Add(configInfo.CreateLabel(value));
+                options.Add(configInfo.CreateLabel(value));
             }
             var dropdown = Builder.NewDropdown("Dropdown", optionContainer)
-                               .AddOptions(options2)
+                               .AddOptions(options)
                                .PutToBottomOf(optionContainer, 30, offset: Offset.Left(10) + Offset.Right(20));
 
             void updateLabelColor(T value) {

@@ -196,7 +196,7 @@ namespace Brarario.Unity.MainMenu.Wizard {
                 else {
                     // Set without notify so that syncing from the config does not fire the change
                     // handler and write the same value back.
-                    dropdown.SetValueWithoutNotify(Array.IndexOf(configInfo.Options, value));
+                    dropdown.SetValueWithoutNotify(indexOfValue);
                 }
                 SetDifficulty(value);
             });

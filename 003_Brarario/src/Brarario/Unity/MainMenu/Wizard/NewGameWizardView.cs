@@ -58,20 +58,20 @@ namespace Brarario.Unity.MainMenu.Wizard
             Vector2 containerSize = new Vector2(WINDOW_WIDTH, OPTIMAL_HEIGHT);
             SetContentSize(containerSize);
             PositionSelfToCenter(true);
-            IconStyle iconStyle1 = new IconStyle("Assets/Unity/UserInterface/Toolbar/WorldMap.svg", new ColorRgba?(this.Style.Global.DefaultPanelTextColor));
-            IconStyle iconStyle2 = new IconStyle("Assets/Unity/UserInterface/General/Tradable128.png", new ColorRgba?(this.Style.Global.DefaultPanelTextColor));
-            IconStyle iconStyle3 = new IconStyle("Assets/Unity/UserInterface/General/Working128.png", new ColorRgba?(this.Style.Global.DefaultPanelTextColor));
+            IconStyle mapSelectionIcon = new IconStyle("Assets/Unity/UserInterface/Toolbar/WorldMap.svg", this.Style.Global.DefaultPanelTextColor);
+            IconStyle difficultyIcon = new IconStyle("Assets/Unity/UserInterface/General/Tradable128.png", this.Style.Global.DefaultPanelTextColor);
+            IconStyle optionsIcon = new IconStyle("Assets/Unity/UserInterface/General/Working128.png", this.Style.Global.DefaultPanelTextColor);
             // WINDOW_WIDTH is 900, so height is 55. The same value is the tabs' bottom offset and
             // the button panel's height, so the panel fills exactly the strip the tabs leave free.
             int height = NewGameWizardView.WINDOW_WIDTH >= 1260 ? 75 : 55;
 
             m_tabsContainer = this.Builder.NewTabsContainer(BrararioMath.RoundToInt(containerSize.x), BrararioMath.RoundToInt(containerSize.y), GetContentPanel())
-                .AddTab(TrCore.NewGameWizard__MapSelection, new IconStyle?(iconStyle1), m_mapSelectionTab)
-                .AddTab(TrCore.NewGameWizard__Difficulty, new IconStyle?(iconStyle2), m_difficultySelectionTab)
-                .AddTab(Tr.Options, new IconStyle?(iconStyle3), m_optionsTab)
+                .AddTab(TrCore.NewGameWizard__MapSelection, mapSelectionIcon, m_mapSelectionTab)
+                .AddTab(TrCore.NewGameWizard__Difficulty, difficultyIcon, m_difficultySelectionTab)
+                .AddTab(Tr.Options, optionsIcon, m_optionsTab)
                 .PutTo(GetContentPanel(), Offset.Bottom(height));
 
-            Panel panel1 = this.Builder.NewPanel("BottomButtonsPanel").SetBackground((ColorRgba)3223857).PutToBottomOf(GetContentPanel(), height);
+            Panel buttonsPanel = this.Builder.NewPanel("BottomButtonsPanel").SetBackground((ColorRgba)0x313131).PutToBottomOf(GetContentPanel(), height);
 
             // Next to difficulty button
             this.m_gameDiffNextBtn = this.Builder.NewBtnPrimaryBig("GameDifficulty")
@@ -81,34 +81,34 @@ namespace Brarario.Unity.MainMenu.Wizard
             // Next and Options share the right slot, and Launch uses it too. Prev and Back share
             // the left slot. Only one button per slot is visible at a time, so they can sit at the
             // same position. Each button gets its optimal size plus 20 by 5 of padding.
-            this.m_gameDiffNextBtn.PutToRightMiddleOf(panel1, this.m_gameDiffNextBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
+            this.m_gameDiffNextBtn.PutToRightMiddleOf(buttonsPanel, this.m_gameDiffNextBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
 
             // Back to difficulty button
             this.m_gameDiffPrevBtn = this.Builder.NewBtnGeneralBig("GameDifficulty")
                 .SetText(TrCore.NewGameWizard__Difficulty)
                 .SetIcon("Assets/Unity/UserInterface/General/Return.svg", 16.Vector2(), false)
                 .OnClick(() => this.m_tabsContainer.SwitchToTab(this.m_difficultySelectionTab));
-            this.m_gameDiffPrevBtn.PutToLeftMiddleOf(panel1, this.m_gameDiffPrevBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Left(20f));
+            this.m_gameDiffPrevBtn.PutToLeftMiddleOf(buttonsPanel, this.m_gameDiffPrevBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Left(20f));
 
             //Options Game button
             this.m_optionsBtn = this.Builder.NewBtnPrimaryBig("Options")
                 .SetText(Tr.Options)
                 .SetIcon("Assets/Unity/UserInterface/General/Next.svg", 16.Vector2(), true)
                 .OnClick(() => this.m_tabsContainer.SwitchToTab(this.m_optionsTab));
-            this.m_optionsBtn.PutToRightMiddleOf(panel1, this.m_optionsBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
+            this.m_optionsBtn.PutToRightMiddleOf(buttonsPanel, this.m_optionsBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
 
             //Start Game button
             this.m_newGameBtn = this.Builder.NewBtnPrimaryBig("LaunchNewGame")
                 .SetText(TrCore.NewGameWizard__Launch)
-                .OnClick(new Action(this.onStartGameClick));
-            this.m_newGameBtn.PutToRightMiddleOf(panel1, this.m_newGameBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
+                .OnClick(this.onStartGameClick);
+            this.m_newGameBtn.PutToRightMiddleOf(buttonsPanel, this.m_newGameBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Right(20f));
 
             //Back to map selection button
             this.m_backBtn = this.Builder.NewBtnGeneralBig("MapSelection")
                 .SetText(TrCore.NewGameWizard__MapSelection)
                 .SetIcon("Assets/Unity/UserInterface/General/Return.svg", 16.Vector2(), false)
                 .OnClick(() => this.m_tabsContainer.SwitchToTab(this.m_mapSelectionTab));
-            this.m_backBtn.PutToLeftMiddleOf(panel1, this.m_backBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Left(20f));
+            this.m_backBtn.PutToLeftMiddleOf(buttonsPanel, this.m_backBtn.GetOptimalSize() + new Vector2(20f, 5f), Offset.Left(20f));
         }
 
         /// <summary>

@@ -7,8 +7,10 @@ using Brarario.Core.Messages.Goals;
 using Brarario.Core.Mods;
 using Brarario.Core.Syncers;
 using Brarario.Unity.InputControl;
+using Brarario.Unity.InputControl.GameMenu;
 using Brarario.Unity.UiFramework;
 using Brarario.Unity.UiFramework.Components;
+using Brarario.Unity.UiFramework.Components.Tabs;
 using UnityEngine;
 
 namespace Brarario.Unity.MainMenu.Wizard
@@ -17,10 +19,10 @@ namespace Brarario.Unity.MainMenu.Wizard
     /// Options tab: tutorials switch plus one toggle per extra mod. Its values are read when a new
     /// game is started.
     /// </summary>
-    internal class OptionsTab : UiFramework.Components.Tabs.Tab
+    internal class OptionsTab : Tab
     {
         private readonly IMain m_main;
-        private readonly Dict<Type, Brarario.Unity.InputControl.GameMenu.ModToggle> m_modTogglesMap;
+        private readonly Dict<Type, ModToggle> m_modTogglesMap;
         private SwitchBtn m_enableTutorialsBtn;
         /// <summary>
         /// This is set only when the UI is built, to true, and then by the switch. Before BuildUi
@@ -33,9 +35,9 @@ namespace Brarario.Unity.MainMenu.Wizard
         /// </summary>
         public bool AreModsAvailable => m_main.ExtraMods.IsNotEmpty;
 
-        internal OptionsTab(IMain main) : base("OptionsTab", default(SyncFrequency))
+        internal OptionsTab(IMain main) : base("OptionsTab", SyncFrequency.EveryFrame)
         {
-            this.m_modTogglesMap = new Dict<Type, Brarario.Unity.InputControl.GameMenu.ModToggle>();
+            this.m_modTogglesMap = new Dict<Type, ModToggle>();
             m_main = main;
         }
 
@@ -84,10 +86,10 @@ namespace Brarario.Unity.MainMenu.Wizard
             {
                 // The toggle's change callback does nothing. The selection is read on demand
                 // through IsSelected.
-                var modToggle = new Brarario.Unity.InputControl.GameMenu.ModToggle(Builder, () => { });
+                var modToggle = new ModToggle(Builder, () => { });
 
                 // A null mod name is shown as an empty label, and the mod is not skipped.
-                modToggle.SetMod((availableMod.Name ?? ""), Brarario.Unity.InputControl.GameMenu.ModToggle.State.Installed, true);
+                modToggle.SetMod((availableMod.Name ?? ""), ModToggle.State.Installed, true);
                 modToggle.AppendTo(container, 25f);
                 // Toggles are keyed by mod type. GetSelectedMods returns the keys whose toggle is
                 // selected.
