@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Brarario.Unity.MapEditor {
     /// <summary>
-    /// Helper class that can be used to visualizer <see cref="ITerrainResourceGenerator"/>.
+    /// Helper class that can be used to visualize <see cref="ITerrainResourceGenerator"/>.
     /// </summary>
     public class TerrainResourceVisualizerMb : MonoBehaviour {
         private Stopwatch m_stopwatch;
@@ -78,7 +78,7 @@ namespace Brarario.Unity.MapEditor {
 
             var baseCoord = minChunk.Tile2i;
             int chunksCount = extentChunks.ProductInt;
-            int verticesStrideX = extentChunks.X * 64;
+            int verticesStrideX = extentChunks.X * Chunk2i.SIZE;
 
             // Chunks are stored row by row, Y outer and X inner.
             Chunk2i[] chunks = new Chunk2i[chunksCount];
@@ -109,8 +109,8 @@ namespace Brarario.Unity.MapEditor {
                 var chunkGen = resourceGenerator.CreateChunkGenerator(chunkCoord);
                 var center = centerPos.Xy;
 
-                for (int y = 0; y < 64; y++) {
-                    for (int x = 0; x < 64; x++) {
+                for (int y = 0; y < Chunk2i.SIZE; y++) {
+                    for (int x = 0; x < Chunk2i.SIZE; x++) {
                         var tile = chunkCoord + new TileInChunk2i(x, y);
                         if (center.DistanceSqrTo(tile) > rSq) {
                             continue;
@@ -144,7 +144,7 @@ namespace Brarario.Unity.MapEditor {
                 }
             });
 
-            int rowsCount = extentChunks.Y * 64;
+            int rowsCount = extentChunks.Y * Chunk2i.SIZE;
             // Both loops start at 1 because each quad reaches back to the left neighbour, the
             // previous row and the diagonal.
             for (int k = 1; k < rowsCount; k++) {
