@@ -22,7 +22,7 @@ namespace Brarario.Unity.MainMenu.Wizard {
         public static readonly float PREVIEW_OFFSET = 10;
 
         public static readonly float MENU_WIDTH = PREVIEW_SIZE.x + 2 * PREVIEW_OFFSET;
-        public static readonly float MAP_DETAIL_WIDTH = 900 - MENU_WIDTH;
+        public static readonly float MAP_DETAIL_WIDTH = NewGameWizardView.WINDOW_WIDTH - MENU_WIDTH;
         private StaticIslandMapPreviewData m_currentMap;
         private MapDetail m_mapDetail;
         private readonly Lyst<MapMenuItem> m_items;
